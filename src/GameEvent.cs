@@ -1,0 +1,4 @@
+public class GameEvent {
+	public ulong from;
+	public ulong to;
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+public class MoneyAwardManager {
+
+	private static MoneyAwardManager _inst;
+
+	public static MoneyAwardManager Get()
+	{
+		if (_inst == null) {
+			_inst = new MoneyAwardManager ();
+		}
+		return _inst;
+	}
+
+	private MoneyAward preAward;
+
+	public class MoneyAward
+	{
+		public JsonModels.MoneyAwardType award;
+		public float number;
+		public GameCurrency.CurrencyType type;
+		public int videoType;
+		public int videoPower;
+
+		public MoneyAward(GameCurrency.CurrencyType _type, float value){
+			award = JsonReader.Get ().ReadConfigs<JsonModels.MoneyAwardType> (MoneyUtil.GetStringForCurrencyType (_type));
+			number = value;
+			type = _type;
+		}
+	}
+		
+	public void prepareAward(GameCurrency.CurrencyType type, float value, int videoType = 1, int videoPower = 2)
+	{
+		preAward = new MoneyAward (type, value);
+		preAward.videoType = videoType;
+		preAward.videoPower = videoPower;
+	}
+
+	public float SendAward(bool adOver = false)
+	{
+		float _LostNumber = 0f;
+		if (preAward == null)
+			return 0;
+		_LostNumber = preAward.videoType > 1 && adOver ? preAward.number * preAward.videoPower : preAward.number;
+		Debug.Log ("SendAward " + preAward.type.ToString () + " " + _LostNumber);
+		switch (preAward.type) {
+		case GameCurrency.CurrencyType.Gold:
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.Gold, _LostNumber);
+			break;
+		case GameCurrency.CurrencyType.HongBao:
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.HongBao, _LostNumber);
+			break;
+		case GameCurrency.CurrencyType.GGB:
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.GGB, _LostNumber);
+			break;
+		}
+		preAward = null;
+		return _LostNumber;
+	}
+
+	public void SendAward(GameCurrency.CurrencyType type, float value, bool adOver = false)
+	{
+		prepareAward (type, value);
+		SendAward (adOver);
+	}
+
+	public MoneyAward GetPreAward()
+	{
+		return preAward;
+	}
+}

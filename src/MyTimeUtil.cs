@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+
+public class MyTimeUtil
+{
+    public MyTimeUtil()
+    {
+    }
+
+    public static long GetUnixTimeStamp()
+    {
+        return new DateTimeOffset(DateTime.UtcNow).ToUnixTimeSeconds();
+    }
+
+    public static int GetDayOfYear()
+    {
+        return DateTime.Now.DayOfYear;
+    }
+
+    public static string GetDateYYYYMMDD()
+    {
+        return DateTime.Now.ToString("yyyyMMdd");
+    }
+
+    /// <summary>
+    /// 时间格式化
+    /// </summary>
+    /// <param name="time">秒</param>
+    /// <returns>2:33</returns>
+    public static string FormatTime(long time)
+    {
+        if (time >= 60)
+        {
+            // Seconds are not zero-padded: 125 gives "2:5".
+            return Mathf.Floor(time / 60) + ":" + Mathf.Floor(time % 60);          
+        }
+        else
+        {
+            // 7 gives "00:7".
+            return "00:" + time;
+        }
+    }
+
+    /// <summary>
+    /// 时间格式化
+    /// </summary>
+    /// <param name="time">秒</param>
+    /// <returns>02:33:00</returns>
+    public static string FormatTimeWithHour(long time)
+    {
+        if (time >= 3600)
+        {
+            return Mathf.Floor(time / 3600) + ":" + Mathf.Floor((time % 3600) / 60) + ":" + Mathf.Floor((time % 3600) % 60);           
+        }
+        else if (time >= 60)
+        {
+            return "00:" + Mathf.Floor(time / 60) + ":" + Mathf.Floor(time % 60);           
+        }
+        else
+        {
+            return "00:00:" + time;
+        }
+    }
+
+    /// <summary>
+    /// 获取距离第二天的hour的unix时间戳（次日保留）本地时间，一般用于基于时间的商店那种，限时x小时内有效的
+    /// </summary>
+    public static long GetNextDayFixTimeUnixTimeStamp(int hour)
+    {
+        long currentStamp = GetUnixTimeStamp();
+
+        var offset = TimeZone.CurrentTimeZone;
+        // Only the whole-hour part of the offset is used.
+        int diffHours = offset.GetUtcOffset(DateTime.UtcNow).Hours;
+
+        // Rounds down to UTC midnight, then adds hour + 24 - diffHours. At UTC+8 with hour 0 that
+        // is 16:00 UTC, which is local midnight.
+        long returnStamp = currentStamp - currentStamp % (24 * 3600) + (-diffHours + hour + 24) * 3600;
+
+        return returnStamp;
+    }
+}

@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Envelope screen that may require an ad before paying out, depending on the guide state and the
+/// ad scene.
+/// </summary>
+public class UIHongBaoOpen : UIBase {
+    public Animation ani_hongbao;
+    public Button btn_close;
+    public Button btn_ling;
+    public Text lbl_hongbao;
+
+    public float money = 0;
+    public MoneyADUtil.SceneId ad;
+
+    private System.Action _callback;
+
+    protected override void onShow() {
+        ani_hongbao.Play("kaihongbao");
+        btn_ling.onClick.AddListener(delegate () {
+            lingqu();
+        });
+
+        btn_close.onClick.AddListener(delegate () {
+            UIManager.Get().hide(UIName.UIHongBaoOpen);
+        });
+
+        // Closing is disabled until the guide is finished, forcing the player to claim.
+        if (!MoneyGuide.Get().CheckGuideOver()) {
+            btn_close.gameObject.SetActive(false);
+        }
+    }
+
+    public void SetCallBack(System.Action callback) {
+        _callback = callback;
+    }
+
+    public void SetMoney(float money) {
+        this.money = money;
+        lbl_hongbao.text = money.ToString();
+    }
+
+    public void SetAD(MoneyADUtil.SceneId ad) {
+        this.ad = ad;
+    }
+
+    private void lingqu() {
+        // Ads are skipped during the guide or when the scene is NoAD, paying immediately.
+        if (MoneyGuide.Get().CheckGuideOver() && ad != MoneyADUtil.SceneId.NoAD) {
+            MoneyADUtil.Get().ShowAD(ad, delegate (bool success) {
+                if (success) {
+                    UIManager.Get().hide(UIName.UIHongBaoOpen);
+                    MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.HongBao, money, 1);
+                    UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward).Setup("红包奖励", "");
+                    money = 0;
+                }
+            });
+        } else {
+            UIManager.Get().hide(UIName.UIHongBaoOpen);
+            MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.HongBao, money, 1);
+            UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward).Setup("红包奖励", "");
+            money = 0;
+        }
+
+        // Resets and calls back right away, even before the ad result arrives.
+        ad = MoneyADUtil.SceneId.NoAD;
+        if (_callback != null) {
+            _callback();
+        }
+    }
+}
