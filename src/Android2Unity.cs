@@ -1,5 +1,5 @@
 using UnityEngine;
-using JsonModels;
+using static JsonModels;
 
 public class Android2Unity : MonoBehaviour
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using buffet;
-using LorbebexFlow;
 
 /// <summary>
 /// Persistent bootstrapper; it owns the timer, world, records and currency, and forwards input into

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Rendering;
 using static JsonModels;
 
 /// <summary>

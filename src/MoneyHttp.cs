@@ -27,8 +27,8 @@ public class MoneyHttp
         return _init;
     }
 
-    static string ServerURL = "http://test-server.dev.example";
-    static string ServerURL_Release = "https://game-service.example";
+    static string ServerURL = Environment.GetEnvironmentVariable("MONEY_SERVER_URL") ?? "http://test-server.dev.example";
+    static string ServerURL_Release = Environment.GetEnvironmentVariable("MONEY_SERVER_URL") ?? "https://game-service.example";
 
     static readonly string Order_login = "/user/login";
     static readonly string Order_levelup = "/action/level_up";

@@ -65,7 +65,7 @@ public class MyTimeUtil
     /// <summary>
     /// 获取距离第二天的hour的unix时间戳（次日保留）本地时间，一般用于基于时间的商店那种，限时x小时内有效的
     /// </summary>
-    public static long GetNextDayFixTimeUnixTimeStamp(int hour)
+    public static long GetNextDayFixTimeUnixTimeStamp(int hour = 0)
     {
         long currentStamp = GetUnixTimeStamp();
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using buffet;
 using DG.Tweening;
 using UnityEngine.UI;
-using JsonModels;
+using static JsonModels;
 public class TixianNextDayItemEntity : Entity {
 
 

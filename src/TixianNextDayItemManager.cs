@@ -1,4 +1,3 @@
-using LorbebexFlow;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -369,7 +369,7 @@ public class UILuckeyWheel : UIBase
     /// </summary>
     void CheckReset()
     {
-        int curTime = MoneyUtil.GetUnixTimeStamp();
+        long curTime = MoneyUtil.GetUnixTimeStamp();
         if (curTime >= GameGlobal.Get().PRecordManager.GetGameData().luckeywheelTargetTime)
         {
             GameGlobal.Get().PRecordManager.GetGameData().luckeyWheelCount = maxCount;

@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using JsonModels;
-using SuperScrollView;
+using static JsonModels;
 
 /// <summary>
 /// Screen for picking one of three candidate brides; every array field is indexed by slot 0 to 2

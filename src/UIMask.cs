@@ -1,5 +1,4 @@
 using UnityEngine;
-using SuperScrollView;
 using DragonBones;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
-using SuperScrollView;
 using DragonBones;
-using JsonModels;
+using static JsonModels;
 using UnityEngine.UI;
 using buffet;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JsonModels;
+using static JsonModels;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;

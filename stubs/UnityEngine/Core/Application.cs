@@ -1,0 +1,89 @@
+// Stand-in for the Unity engine's Application and Input: settable statics the player and tests fill in,
+// and key/pointer state whose one-frame edges are worked out at each Frame.Step.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform = RuntimePlatform.Android;
+        public static bool isEditor => false;
+        public static string persistentDataPath = ".";
+        public static string streamingAssetsPath = "Resources";
+        public static string version = "1.0.0";
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool quitRequested;
+
+        public static void Quit() => quitRequested = true;
+    }
+
+    public enum KeyCode { None = 0, Escape = 27 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_PressedSince = new HashSet<KeyCode>(), s_ReleasedSince = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static bool s_Mouse, s_MousePressedSince, s_MouseReleasedSince, s_MouseDown, s_MouseUp;
+
+        public static Vector3 mousePosition { get; private set; }
+
+        public static void SetKey(KeyCode k, bool down)
+        {
+            if (down && s_Held.Add(k))
+            {
+                s_PressedSince.Add(k);
+            }
+            else if (!down && s_Held.Remove(k))
+            {
+                s_ReleasedSince.Add(k);
+            }
+        }
+
+        public static void SetMouse(bool pressed, Vector3 position)
+        {
+            mousePosition = position;
+            if (pressed != s_Mouse)
+            {
+                s_Mouse = pressed;
+                s_MousePressedSince |= pressed;
+                s_MouseReleasedSince |= !pressed;
+            }
+        }
+
+        public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
+        public static bool GetKeyUp(KeyCode k) => s_Up.Contains(k);
+        public static bool GetMouseButton(int button) => button == 0 && s_Mouse;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && s_MouseUp;
+
+        // The changes since the last frame become this frame's edges.
+        internal static void NextFrame()
+        {
+            s_Down.Clear();
+            s_Down.UnionWith(s_PressedSince);
+            s_Up.Clear();
+            s_Up.UnionWith(s_ReleasedSince);
+            s_PressedSince.Clear();
+            s_ReleasedSince.Clear();
+            s_MouseDown = s_MousePressedSince;
+            s_MouseUp = s_MouseReleasedSince;
+            s_MousePressedSince = s_MouseReleasedSince = false;
+        }
+
+        internal static void Reset()
+        {
+            s_Held.Clear();
+            s_PressedSince.Clear();
+            s_ReleasedSince.Clear();
+            s_Down.Clear();
+            s_Up.Clear();
+            s_Mouse = s_MousePressedSince = s_MouseReleasedSince = s_MouseDown = s_MouseUp = false;
+            mousePosition = Vector3.zero;
+        }
+    }
+}
