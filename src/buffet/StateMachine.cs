@@ -1,25 +1,13 @@
-using System;
-
 namespace buffet
 {
     /// <summary>
-    /// Runs the current state's update each frame; with no state set, Update does nothing.
+    /// The game's state machine, updated each frame by GameGlobal; the game adds no states to it,
+    /// so an update has nothing to run.
     /// </summary>
     public class StateMachine
     {
-        private Action<float> _curState;
-
-        public void ChangeState(Action<float> state)
-        {
-            _curState = state;
-        }
-
         public void Update(float dt)
         {
-            if (_curState != null)
-            {
-                _curState(dt);
-            }
         }
     }
 }
