@@ -6,11 +6,7 @@ using UnityEngine;
  */
 public class BesizerMove {
 
-    /// <summary>
-    /// The point list is static, so all instances share one path, and InitPoint on any instance
-    /// replaces it.
-    /// </summary>
-    public static List<Vector3> lsPoint = new List<Vector3>();
+    public List<Vector3> lsPoint = new List<Vector3>();
     public Vector3[]    basePoint;
     public int          baseCount = 50;
     float               length;

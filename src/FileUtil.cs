@@ -23,7 +23,7 @@ public class FileUtil
 		CopyFile (srcPath, tarPath);
 
 		foreach (string str in Directory.GetDirectories (srcPath)) {
-			string tarChildFolderPath = tarPath + "\\" + str.Substring (srcPath.Length + 1);
+			string tarChildFolderPath = tarPath + "/" + str.Substring (srcPath.Length + 1);
 			CopyFolder (str, tarChildFolderPath);
 		}
 	}

@@ -67,15 +67,7 @@ public class MyTimeUtil
     /// </summary>
     public static long GetNextDayFixTimeUnixTimeStamp(int hour = 0)
     {
-        long currentStamp = GetUnixTimeStamp();
-
-        var offset = TimeZone.CurrentTimeZone;
-        // Only the whole-hour part of the offset is used.
-        int diffHours = offset.GetUtcOffset(DateTime.UtcNow).Hours;
-
-        // Rounds down to UTC midnight, then adds hour + 24 - diffHours. At UTC+8 with hour 0 that
-        // is 16:00 UTC, which is local midnight.
-        long returnStamp = currentStamp - currentStamp % (24 * 3600) + (-diffHours + hour + 24) * 3600;
+        long returnStamp = new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(hour)).ToUnixTimeSeconds();
 
         return returnStamp;
     }
