@@ -23,6 +23,12 @@ public class UILingYuanBao : UIBase {
         updateShow();
     }
 
+    // The panel is kept between shows: the amount is the current level's.
+    protected override void onShow() {
+        base.onShow();
+        updateShow();
+    }
+
     protected override void OnDestroy() {
         base.OnDestroy();
         SendOrder2Android.Get().HideBanner();
