@@ -18,8 +18,8 @@ public class MoneyRainItemEntity : Entity
     protected override void OnInit()
     {
 	    EventTrigger trigger = PRes.transform.GetComponent<Image>().GetComponent<EventTrigger>();
-	    // Prefabs may be reused, so the tap listener is added only once.
-	    if (trigger.triggers.Count == 0)
+	    // Prefabs are reused: the tap goes to this entity, not to the one that had the prefab before.
+	    trigger.triggers.Clear();
 	    {
 		    EventTrigger.Entry entry = new EventTrigger.Entry();
 		    entry.eventID = EventTriggerType.PointerDown;

@@ -27,9 +27,13 @@ public class UIDianBaoXiang : UIBase {
     protected override void onShow() {
 
         btn_close.gameObject.SetActive(false);
+        // Each chest starts with an empty bar and its own 2 seconds before the close button.
+        close_timer = 2.0f;
+        now_value = 0.0f;
 
-        // Listeners are added on every show, so reopening the same instance stacks duplicate
-        // handlers.
+        // The panel is shown again for each chest: the last show's listeners go, so one tap claims once.
+        btn_close.onClick.RemoveAllListeners();
+        btn_click.onClick.RemoveAllListeners();
         btn_close.onClick.AddListener(delegate () {
             UIManager.Get().hide(UIName.UIDianBaoXiang);
         });
@@ -53,7 +57,7 @@ public class UIDianBaoXiang : UIBase {
 
 
     protected override void Update() {
-        // The close button appears only after 2 seconds; the timer is not reset on a later show.
+        // The close button appears only after 2 seconds.
         if (close_timer > 0) {
             close_timer -= Time.deltaTime;
             if (close_timer < 0) {

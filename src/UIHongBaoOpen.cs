@@ -18,6 +18,9 @@ public class UIHongBaoOpen : UIBase {
 
     protected override void onShow() {
         ani_hongbao.Play("kaihongbao");
+        // The panel is shown again for each packet: one listener each, not one more per show.
+        btn_ling.onClick.RemoveAllListeners();
+        btn_close.onClick.RemoveAllListeners();
         btn_ling.onClick.AddListener(delegate () {
             lingqu();
         });
@@ -27,9 +30,7 @@ public class UIHongBaoOpen : UIBase {
         });
 
         // Closing is disabled until the guide is finished, forcing the player to claim.
-        if (!MoneyGuide.Get().CheckGuideOver()) {
-            btn_close.gameObject.SetActive(false);
-        }
+        btn_close.gameObject.SetActive(MoneyGuide.Get().CheckGuideOver());
     }
 
     public void SetCallBack(System.Action callback) {
