@@ -110,7 +110,7 @@ public class Android2Unity : MonoBehaviour
 		MoneyGames.Get().customerUserId = userId;
 		MoneyHttp.Get ().SendLogin (userId, (response) => {
 			MoneyGames.Get().loginData = response;
-			if(GameGlobal.Get().downloadUserData){
+			if(MoneyGames.Get().userDataLoading){
 				MoneyHttp.Get().LoadUserData();
 			}
 		}
