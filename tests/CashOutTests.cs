@@ -15,7 +15,7 @@ public class CashOutTests
     internal static TestGame Main(bool debug = false)
     {
         TestGame game = TestGame.Started(debug);
-        game.WaitFor(() => Count(game, "存档上传到服务器") > 0);
+        game.WaitFor(() => Uploaded(game));
         return game;
     }
 
@@ -29,13 +29,23 @@ public class CashOutTests
 
     internal static int Count(TestGame game, string text) => Regex.Matches(game.Log.ToString(), Regex.Escape(text)).Count;
 
+    internal const string UploadSent = "SendPost /user_status {";
+
+    // The server took the last user data sent (a reply still in flight from a game before lands earlier).
+    internal static bool Uploaded(TestGame game)
+    {
+        string log = game.Log.ToString();
+        int sent = log.LastIndexOf(UploadSent);
+        return sent >= 0 && log.IndexOf("存档上传到服务器", sent) > 0;
+    }
+
     // Red-packet money in hand, and on the server once the 30 s upload is due.
     static void Earn(TestGame game, float money)
     {
         GameGlobal.Get().PGameCurrency.AddCurrency(GameCurrency.CurrencyType.HongBao, money);
-        int uploads = Count(game, "存档上传到服务器");
+        int sent = Count(game, UploadSent);
         MoneyGames.Get().uploadUserDataTime = 0;
-        game.WaitFor(() => Count(game, "存档上传到服务器") > uploads);
+        game.WaitFor(() => Count(game, UploadSent) > sent && Uploaded(game));
     }
 
     static void WatchAds(int count) => MoneyQuest.Get().ChangeQuest(MoneyQuest.QuestType.广告次数, count);

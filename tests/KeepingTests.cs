@@ -21,7 +21,7 @@ public class KeepingTests
         {
             game.Run("send UIForceTip OnBtnNext");
         }
-        game.WaitFor(() => game.Shown("UIStart") && Count(game, "SendPost /user_status {") > 0);
+        game.WaitFor(() => game.Shown("UIStart") && CashOutTests.Uploaded(game));
         return game;
     }
 
@@ -60,10 +60,10 @@ public class KeepingTests
         using (TestGame game = Start(server))
         {
             game.Run("tap UIStart/btn_levelup", "tap UIStart/btn_levelup", "tap UIStart/btn_levelup", "wait 10");
-            Assert.Equal(1, Count(game, "SendPost /user_status {"));
+            Assert.Equal(1, Count(game, CashOutTests.UploadSent));
             MoneyUtil.offsetTime += 31;
             game.Run("wait 1.1");
-            game.WaitFor(() => Count(game, "存档上传到服务器") == 2);
+            game.WaitFor(() => Count(game, CashOutTests.UploadSent) == 2 && CashOutTests.Uploaded(game));
             File.Copy(Path.Combine(game.Data, "device_id.txt"), Path.Combine(fresh, "device_id.txt"));
         }
         // the same device, its app data gone
