@@ -85,6 +85,14 @@ public class Player
                     target.SendMessage(words[2], Argument(target, words[2], words.Length > 3 ? words[3] : null));
                     Frame.Step(FrameTime);
                     break;
+                case "type":
+                    InputField field = Shown(words[1])?.GetComponents<Component>().OfType<InputField>().FirstOrDefault();
+                    _out.WriteLine(field == null ? "no input field at " + words[1] : "typed " + words[1]);
+                    if (field != null)
+                    {
+                        field.text = string.Join(" ", words.Skip(2));
+                    }
+                    break;
                 case "key":
                     KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
                     Input.SetKey(key, true);
@@ -95,7 +103,7 @@ public class Player
                 case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "screen": _out.Write(Screen()); break;
                 case "quit": return false;
-                default: _out.WriteLine("commands: tap PATH, send PATH METHOD [ARG], key escape, wait SECONDS, screen, quit"); break;
+                default: _out.WriteLine("commands: tap PATH, send PATH METHOD [ARG], type PATH TEXT, key escape, wait SECONDS, screen, quit"); break;
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -150,28 +158,40 @@ public class Player
         string result = "nothing to press at " + path;
         foreach (Component part in parts)
         {
-            if (part is EventTrigger trigger)
+            try
             {
-                trigger.OnPointerDown(press);
-                trigger.OnPointerUp(press);
-                trigger.OnPointerClick(press);
+                Press(part, press);
             }
-            else if (part is Button button)
+            catch (Exception e)
             {
-                button.OnPointerClick(press);
+                // The event system logs a handler's exception and goes on.
+                UnityEngine.Debug.LogException(e);
             }
-            else if (part is Toggle toggle)
+            if (part is EventTrigger || part is Button || part is Toggle)
             {
-                toggle.OnPointerClick(press);
+                result = "tapped " + path;
             }
-            else
-            {
-                continue;
-            }
-            result = "tapped " + path;
         }
         Frame.Step(FrameTime);
         return result;
+    }
+
+    static void Press(Component part, PointerEventData press)
+    {
+        if (part is EventTrigger trigger)
+        {
+            trigger.OnPointerDown(press);
+            trigger.OnPointerUp(press);
+            trigger.OnPointerClick(press);
+        }
+        else if (part is Button button)
+        {
+            button.OnPointerClick(press);
+        }
+        else if (part is Toggle toggle)
+        {
+            toggle.OnPointerClick(press);
+        }
     }
 
     // A handler wired with a value takes it in its own type (an int for OnBtnItemClick, a string for the Android replies).
