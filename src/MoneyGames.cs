@@ -673,7 +673,7 @@ public class MoneyGames
     /// <param name="id">新娘id</param>
     public bool HaveWife(string id)
     {
-        return GameGlobal.Get().PRecordManager.GetGameData().wifeList.Contains(id);
+        return ("|" + GameGlobal.Get().PRecordManager.GetGameData().wifeList + "|").Contains("|" + id + "|");
     }
 
     /// <summary>

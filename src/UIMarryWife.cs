@@ -51,6 +51,7 @@ public class UIMarryWife : UIBase
             // Copy the loop index so each button's listener keeps its own slot instead of sharing
             // the loop variable.
             var pos = i;
+            btn_marrys[i].onClick.RemoveAllListeners();
             btn_marrys[i].onClick.AddListener(() =>
             {
                 marry(pos);

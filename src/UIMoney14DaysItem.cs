@@ -65,6 +65,7 @@ public class UIMoney14DaysItem : MonoBehaviour
             btn_get.gameObject.SetActive(true);
             obj_over.gameObject.SetActive(false);
             txt_award.gameObject.SetActive(true);
+            btn_get.interactable = true;
         }
         else
         {

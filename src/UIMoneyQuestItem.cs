@@ -100,7 +100,7 @@ public class UIMoneyQuestItem : MonoBehaviour
         bigAward = MoneyGames.Get().AddDailyPoint(int.Parse(config.avtivityValue));
         if (type == GameCurrency.CurrencyType.Gold)
         {
-            MoneyAwardManager.Get().prepareAward(type, float.Parse(config.rewardValue), 1, 2);
+            MoneyAwardManager.Get().prepareAward(type, GetRealAward(int.Parse(config.rewardValue)), 1, 2);
         }
         else if (type == GameCurrency.CurrencyType.HongBao)
         {
