@@ -160,6 +160,7 @@ public class UIShengGuanZhuanPan : UIBase
 
     private void CloseSelf()
     {
+        end = false;
         UIManager.Get().hide(UIName.UIShengGuanZhuanPan);
     }
 }
