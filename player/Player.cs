@@ -74,7 +74,7 @@ public class Player
         {
             switch (words[0])
             {
-                case "tap": _out.WriteLine(Tap(words[1])); break;
+                case "tap": _out.WriteLine(Tap(line.Trim().Substring(3).Trim())); break;
                 case "send":
                     GameObject target = Shown(words[1]);
                     if (target == null)
