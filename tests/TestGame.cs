@@ -82,12 +82,14 @@ public sealed class TestGame : IDisposable
 
     public void Dispose()
     {
-        Frame.Reset();
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         if (_ownServer)
         {
             _server.Dispose();
         }
+        // Replies still in flight fail or land now, and go with this game's frames, not the next game's.
+        Thread.Sleep(100);
+        Frame.Reset();
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
     }
 
     // The game's statics as a new process has them: the values they had before the first game ran.
