@@ -26,9 +26,9 @@ public class ActivityTests
     {
         foreach (string path in paths)
         {
-            int at = game.Log.GetStringBuilder().Length;
+            int at = game.Log.ToString().Length;
             game.Run("tap " + path, "wait 0.1");
-            Assert.Contains("tapped " + path, game.Log.GetStringBuilder().ToString(at, game.Log.GetStringBuilder().Length - at));
+            Assert.Contains("tapped " + path, game.Log.ToString().Substring(at));
         }
     }
 

@@ -94,7 +94,6 @@ public class MainScreenTests
         Assert.Equal(0, P.gold);
         Assert.Equal("Lv.2", Text("UIStart/lbl_lv"));
         Assert.Equal("41.4K", Text("UIStart/lbl_shengchan_yuanbao_limit"));
-        game.WaitFor(() => G.sendActionLevelUp == 2);
 
         UIBuilding building = game.Panel<UIBuilding>(UIName.UIBuilding);
         Assert.True(game.Shown("UIShengjiTishi"));
@@ -111,6 +110,7 @@ public class MainScreenTests
         game.Run("wait 2.1", "tap UIMoneyAwardShow/btn_goldFree");
         Assert.Equal(5750, P.gold);
         Assert.Contains("\"level\":2", File.ReadAllText(Path.Combine(game.Data, "player_data.json")));
+        game.WaitFor(() => G.sendActionLevelUp == 2);
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public sealed class TestGame : IDisposable
     public static readonly string ResourcesRoot = FindResources();
     public readonly Player Player;
     public readonly string Data;
-    public readonly StringWriter Log = new StringWriter();
+    public readonly StringWriter Log = new LogWriter();
     readonly GameServer.GameServerHost _server;
     readonly bool _ownServer;
 
@@ -52,15 +52,21 @@ public sealed class TestGame : IDisposable
         }
     }
 
-    /// <summary>Runs frames until the condition holds (HTTP and Android replies come from other threads).</summary>
+    /// <summary>
+    /// Runs frames until the condition holds (HTTP and Android replies come from other threads); the
+    /// game's clock runs about three times as fast as the real one meanwhile.
+    /// </summary>
     public void WaitFor(Func<bool> condition, float seconds = 20)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);
         while (!condition())
         {
-            Assert.True(DateTime.Now < end, "timed out waiting; log:\n" + Tail());
+            if (DateTime.Now > end)
+            {
+                Assert.Fail("timed out waiting; log:\n" + Tail());
+            }
             Frame.Step(Player.FrameTime);
-            Thread.Sleep(2);
+            Thread.Sleep(10);
         }
     }
 
@@ -90,6 +96,16 @@ public sealed class TestGame : IDisposable
         Thread.Sleep(100);
         Frame.Reset();
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+    }
+
+    // The console output, written from the frames and from HTTP threads at once.
+    sealed class LogWriter : StringWriter
+    {
+        public override void Write(char value) { lock (this) base.Write(value); }
+        public override void Write(string value) { lock (this) base.Write(value); }
+        public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+        public override void Write(ReadOnlySpan<char> buffer) { lock (this) base.Write(buffer); }
+        public override string ToString() { lock (this) return base.ToString(); }
     }
 
     // The game's statics as a new process has them: the values they had before the first game ran.
