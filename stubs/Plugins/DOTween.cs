@@ -310,16 +310,12 @@ namespace DG.Tweening
         }
 
         // Kills the tweens (and sequences holding tweens) of this target, without onComplete.
-        public static int DOKill(this Component target)
+        public static void DOKill(this Component target)
         {
-            int n = 0;
             foreach (var t in DOTween.active)
             {
-                if (t.killed || !t.Targets(target)) continue;
-                t.Kill();
-                n++;
+                if (t.Targets(target)) t.Kill();
             }
-            return n;
         }
     }
 }

@@ -12,20 +12,13 @@ namespace DragonBones
         public class Animation
         {
             public string lastAnimationName { get; private set; }
-            public int playTimes { get; private set; }   // -1 or 0: loop for ever
-            public bool isPlaying { get; private set; }
 
             public void Play(string animationName, int playTimes = -1)
             {
                 lastAnimationName = animationName;
-                this.playTimes = playTimes;
-                isPlaying = true;
             }
 
-            public void Stop()
-            {
-                isPlaying = false;
-            }
+            public void Stop() { }
         }
     }
 }

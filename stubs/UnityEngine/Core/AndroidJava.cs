@@ -23,10 +23,10 @@ namespace UnityEngine
         internal readonly Type m_Class;
         internal readonly object m_Instance;   // null for the static side
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             m_Class = FindClass(className);
-            m_Instance = Activator.CreateInstance(m_Class, Unwrap(args));
+            m_Instance = Activator.CreateInstance(m_Class);
         }
 
         internal AndroidJavaObject(Type type, object instance)
@@ -46,10 +46,10 @@ namespace UnityEngine
 
         BindingFlags Flags(bool isStatic) => BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
 
-        object Invoke(bool isStatic, string methodName, object[] args)
+        object Invoke(string methodName, object[] args)
         {
             args = Unwrap(args);
-            foreach (MethodInfo m in m_Class.GetMethods(Flags(isStatic)).Where(m => m.Name == methodName))
+            foreach (MethodInfo m in m_Class.GetMethods(Flags(false)).Where(m => m.Name == methodName))
             {
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length != args.Length)
@@ -60,7 +60,7 @@ namespace UnityEngine
                 {
                     object[] converted = ps.Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])
                         ? args[i] : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
-                    return m.Invoke(isStatic ? null : m_Instance, converted);
+                    return m.Invoke(m_Instance, converted);
                 }
                 catch (Exception e) when (e is InvalidCastException || e is FormatException)
                 {
@@ -70,34 +70,15 @@ namespace UnityEngine
             throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName);
         }
 
-        object Read(bool isStatic, string fieldName)
+        object Read(string fieldName)
         {
-            FieldInfo f = m_Class.GetField(fieldName, Flags(isStatic));
-            PropertyInfo p = f == null ? m_Class.GetProperty(fieldName, Flags(isStatic)) : null;
+            FieldInfo f = m_Class.GetField(fieldName, Flags(true));
+            PropertyInfo p = f == null ? m_Class.GetProperty(fieldName, Flags(true)) : null;
             if (f == null && p == null)
             {
                 throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
             }
-            return f != null ? f.GetValue(isStatic ? null : m_Instance) : p.GetValue(isStatic ? null : m_Instance);
-        }
-
-        void Write(bool isStatic, string fieldName, object value)
-        {
-            value = Unwrap(new[] { value })[0];
-            FieldInfo f = m_Class.GetField(fieldName, Flags(isStatic));
-            PropertyInfo p = f == null ? m_Class.GetProperty(fieldName, Flags(isStatic)) : null;
-            if (f == null && p == null)
-            {
-                throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
-            }
-            if (f != null)
-            {
-                f.SetValue(isStatic ? null : m_Instance, value);
-            }
-            else
-            {
-                p.SetValue(isStatic ? null : m_Instance, value);
-            }
+            return f != null ? f.GetValue(null) : p.GetValue(null);
         }
 
         // A primitive or string comes back as it is; any other object wrapped as a Java object.
@@ -114,14 +95,9 @@ namespace UnityEngine
             return value is T t ? t : (T)Convert.ChangeType(value, typeof(T));
         }
 
-        public void Call(string methodName, params object[] args) => Invoke(false, methodName, args);
-        public T Call<T>(string methodName, params object[] args) => Result<T>(Invoke(false, methodName, args));
-        public void CallStatic(string methodName, params object[] args) => Invoke(true, methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Result<T>(Invoke(true, methodName, args));
-        public T Get<T>(string fieldName) => Result<T>(Read(false, fieldName));
-        public T GetStatic<T>(string fieldName) => Result<T>(Read(true, fieldName));
-        public void Set<T>(string fieldName, T val) => Write(false, fieldName, val);
-        public void SetStatic<T>(string fieldName, T val) => Write(true, fieldName, val);
+        public void Call(string methodName, params object[] args) => Invoke(methodName, args);
+        public T Call<T>(string methodName, params object[] args) => Result<T>(Invoke(methodName, args));
+        public T GetStatic<T>(string fieldName) => Result<T>(Read(fieldName));
 
         public void Dispose() { }
     }

@@ -28,9 +28,9 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_PressedSince = new HashSet<KeyCode>(), s_ReleasedSince = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-        static bool s_Mouse, s_MousePressedSince, s_MouseReleasedSince, s_MouseDown, s_MouseUp;
 
-        public static Vector3 mousePosition { get; private set; }
+        // No pointer is driven here: the button is never held, the position stays at the origin.
+        public static Vector3 mousePosition => Vector3.zero;
 
         public static void SetKey(KeyCode k, bool down)
         {
@@ -44,22 +44,11 @@ namespace UnityEngine
             }
         }
 
-        public static void SetMouse(bool pressed, Vector3 position)
-        {
-            mousePosition = position;
-            if (pressed != s_Mouse)
-            {
-                s_Mouse = pressed;
-                s_MousePressedSince |= pressed;
-                s_MouseReleasedSince |= !pressed;
-            }
-        }
-
         public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => s_Up.Contains(k);
-        public static bool GetMouseButton(int button) => button == 0 && s_Mouse;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_MouseUp;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
 
         // The changes since the last frame become this frame's edges.
         internal static void NextFrame()
@@ -70,9 +59,6 @@ namespace UnityEngine
             s_Up.UnionWith(s_ReleasedSince);
             s_PressedSince.Clear();
             s_ReleasedSince.Clear();
-            s_MouseDown = s_MousePressedSince;
-            s_MouseUp = s_MouseReleasedSince;
-            s_MousePressedSince = s_MouseReleasedSince = false;
         }
 
         internal static void Reset()
@@ -82,8 +68,6 @@ namespace UnityEngine
             s_ReleasedSince.Clear();
             s_Down.Clear();
             s_Up.Clear();
-            s_Mouse = s_MousePressedSince = s_MouseReleasedSince = s_MouseDown = s_MouseUp = false;
-            mousePosition = Vector3.zero;
         }
     }
 }

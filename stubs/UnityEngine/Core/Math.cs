@@ -125,7 +125,6 @@ namespace UnityEngine
         public const float Rad2Deg = (float)(180 / Math.PI);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;

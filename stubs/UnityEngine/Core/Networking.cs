@@ -11,27 +11,24 @@ namespace UnityEngine.Networking
         public byte[] data { get; internal set; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3 }
 
         static readonly HttpClient s_Client = new HttpClient();
 
-        public string url { get; set; }
+        string url;
         public Result result { get; private set; }
         public string error { get; private set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation { webRequest = this };
+            UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
             Task.Run(async () =>
             {
                 Result r;

@@ -5,22 +5,13 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
-    {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-    }
+    public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-    }
+    public class PointerEventData : BaseEventData { }
 
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll,
-        UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag,
-        Submit, Cancel
+        PointerDown, PointerUp, PointerClick
     }
 
     public abstract class UIBehaviour : MonoBehaviour

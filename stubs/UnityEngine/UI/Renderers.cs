@@ -37,16 +37,6 @@ namespace UnityEngine
         public float startWidth = 1f;
         public float endWidth = 1f;
 
-        public int positionCount
-        {
-            get { return _positions.Count; }
-            set
-            {
-                while (_positions.Count < value) _positions.Add(Vector3.zero);
-                if (_positions.Count > value) _positions.RemoveRange(value, _positions.Count - value);
-            }
-        }
-
         public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
         public Vector3 GetPosition(int index) { return _positions[index]; }
     }
@@ -56,7 +46,6 @@ namespace UnityEngine
     {
         string _playing;
 
-        public bool isPlaying { get { return _playing != null; } }
         public bool IsPlaying(string name) { return _playing == name; }
 
         public bool Play(string animation) { _playing = animation; return true; }
