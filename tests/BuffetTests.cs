@@ -168,10 +168,10 @@ public class BuffetTests
             p.Addomponent<ComCollision>().PSpeed = 10;
         }
         GameObject wall = new GameObject("wall");
-        wall.AddComponent<BoxCollider>();
-        wall.transform.position = new Vector3(0, 0, 0.6f);
+        wall.AddComponent<Collider>();
+        wall.transform.position = new Vector3(0, 0, 0.1f);
 
-        // 10 a second for 0.02 s reaches 0.2 ahead: the wall's face is 0.1 from near, 1.1 from far
+        // 10 a second for 0.02 s reaches 0.2 ahead: the wall is 0.1 from near, 1.1 from far
         world.FixUpdate(0.02f);
         Assert.False(near.PIsActive);
         Assert.True(far.PIsActive);

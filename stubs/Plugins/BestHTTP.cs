@@ -37,7 +37,7 @@ namespace BestHTTP
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
 
-        public HTTPRequest Send()
+        public void Send()
         {
             var message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, uri);
             foreach (var h in headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
@@ -56,7 +56,6 @@ namespace BestHTTP
                 }
                 if (callback != null) Frame.RunOnMainThread(() => callback(this, response));
             });
-            return this;
         }
     }
 

@@ -13,16 +13,13 @@ namespace UnityEngine.UI
     {
         public GameObject cellPrefab;
 
-        List<object> datas;
         readonly List<GameObject> cells = new List<GameObject>();
 
         // The cells of the previous items go; each item gets a new cell.
         public List<object> layoutDatas
         {
-            get { return datas; }
             set
             {
-                datas = value;
                 foreach (var c in cells)
                 {
                     c.SetActive(false);

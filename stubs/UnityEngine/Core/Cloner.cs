@@ -39,7 +39,6 @@ namespace UnityEngine
             {
                 m_ActiveSelf = source.m_ActiveSelf,
                 tag = source.tag,
-                layer = source.layer,
                 m_Placeholder = source.m_Placeholder,
             };
             map[source] = go;

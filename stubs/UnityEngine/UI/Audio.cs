@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's audio: AudioClip, AudioSource (holds what it plays; no sound
+// Stand-in for the Unity engine's audio: AudioClip, AudioSource (holds its clip; no sound
 // is made) and UnityEngine.Audio's AudioMixer (stores its exposed parameters) and AudioMixerGroup.
 using System.Collections.Generic;
 using UnityEngine.Audio;
@@ -34,9 +34,7 @@ namespace UnityEngine
         public bool loop;
         public AudioMixerGroup outputAudioMixerGroup = master;
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }
