@@ -40,7 +40,6 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
@@ -121,12 +120,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type needed in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                if (FindComponent(rc.m_Type0) == null)
                 {
-                    if (needed != null && FindComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(rc.m_Type0);
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
