@@ -124,7 +124,6 @@ public sealed class TestGame : IDisposable
         foreach (KeyValuePair<FieldInfo, object> field in Initial)
         {
             field.Key.SetValue(null, field.Value);
-            (field.Value as System.Collections.IList)?.Clear();
         }
         // MoneyHttp reads MONEY_SERVER_URL when it starts; each test game has a server of its own.
         foreach (string name in new[] { "ServerURL", "ServerURL_Release" })
