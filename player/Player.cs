@@ -131,14 +131,8 @@ public class Player
     // The object at a path whose first name is a shown object; null when hidden or missing.
     GameObject Shown(string path)
     {
-        string[] names = path.Split('/');
-        GameObject go = GameObject.Find(names[0]);
-        if (go == null || names.Length == 1)
-        {
-            return go;
-        }
-        Transform child = go.transform.Find(string.Join("/", names.Skip(1)));
-        return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
+        // GameObject.Find looks children up without making the missing parts of a view.
+        return GameObject.Find(path);
     }
 
     string Tap(string path)

@@ -126,6 +126,11 @@ public class JsonModels
         public int hongbaoyu = 0;
 
         /// <summary>
+        /// 红包雨次数的刷新时间
+        /// </summary>
+        public long hongbaoyuRefreshTime;
+
+        /// <summary>
         /// UFO 出现的数量
         /// </summary>
         public int ufoCount = 0;

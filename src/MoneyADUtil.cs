@@ -194,12 +194,12 @@ public class MoneyADUtil
     //广告关闭回调
     public void OnRewardVideoClose()
     {
+        DoSomethingAfterVideo();
         if (_OnRewardAdback != null)
         {
             _OnRewardAdback(true);
             _OnRewardAdback = null;
         }
-        DoSomethingAfterVideo();
     }
 
     public bool ad_showing = false; //广告是否正在播放

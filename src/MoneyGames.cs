@@ -93,9 +93,9 @@ public class MoneyGames
             {
                 LevelConfig levelConfig = GetLevelConfig();
 
-                // The offered amount is the current step count times gold_click. For example, with
-                // step 7 and gold_click "12" that is 84.
-                MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.Gold, _freeGlodSteps[GameGlobal.Get().PRecordManager.GetGameData().freeGoldAwardIndex] * float.Parse(levelConfig.gold_click), 3, 2);
+                // The offered amount is the finished group's step count times gold_click. For
+                // example, with step 7 and gold_click "12" that is 84.
+                MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.Gold, _freeGlodSteps[GameGlobal.Get().PRecordManager.GetGameData().freeGoldAwardIndex - 1] * float.Parse(levelConfig.gold_click), 3, 2);
                 window = UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward);
                 window.SetCallBack(FreeGoldAwardCallback);
                 window.Setup("你可将之前获得的所有金钱加倍", "休息一下");
@@ -130,9 +130,8 @@ public class MoneyGames
                     gameData.freeGoldAwardIndex ++;
                     _freeGoldTargetTime = MoneyUtil.GetUnixTimeStamp() + _freeGoldCD;
                     _freeGoldExtraGot = false;
-                    // This reads the step after the index has been increased, so the doubling
-                    // offer is sized for the next group and not for the one just finished.
-                    MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.Gold, _freeGlodSteps[GameGlobal.Get().PRecordManager.GetGameData().freeGoldAwardIndex] * float.Parse(levelConfig.gold_click), 3, 2);
+                    // The index has been increased, so the group just finished is the one before it.
+                    MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.Gold, _freeGlodSteps[GameGlobal.Get().PRecordManager.GetGameData().freeGoldAwardIndex - 1] * float.Parse(levelConfig.gold_click), 3, 2);
                     window = UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward);
                     window.SetCallBack(FreeGoldAwardCallback);
                     window.Setup("你可将之前获得的所有金钱加倍", "休息一下");
@@ -190,6 +189,7 @@ public class MoneyGames
         // The count is increased before the reward is rolled, so a "no reward" roll still uses up
         // one of the _yaoyaoDailyMax shakes.
         GameGlobal.Get().PRecordManager.GetGameData().yaoyaoCount++;
+        GameGlobal.Get().PRecordManager.SaveGameData();
 
         LevelConfig levelConfig = GetLevelConfig();
         string[] awardType = levelConfig.shake_reward.Split('|');
@@ -297,6 +297,13 @@ public class MoneyGames
     /// <returns>红包雨可用次数</returns>
     public int CheckHongBaoYu()
     {
+        JsonGameData gameData = GameGlobal.Get().PRecordManager.GetGameData();
+        if (MyTimeUtil.GetUnixTimeStamp() > gameData.hongbaoyuRefreshTime)
+        {
+            gameData.hongbaoyuRefreshTime = MyTimeUtil.GetNextDayFixTimeUnixTimeStamp();
+            gameData.hongbaoyu = 0;
+            GameGlobal.Get().PRecordManager.SaveGameData();
+        }
         // This can go negative if hongbaoyu ever goes past _hongbaoyuCountMax, because nothing
         // here clamps it.
         return _hongbaoyuCountMax - GameGlobal.Get().PRecordManager.GetGameData().hongbaoyu;
@@ -511,7 +518,6 @@ public class MoneyGames
             // then set to now, so the 10 s left over are dropped.
             int count = (int)(lastGet / getNeedTime);
             GameGlobal.Get().PRecordManager.GetPlayerData().goldEarnings += int.Parse(levelConfig.gold_output) * count;
-            GameGlobal.Get().PRecordManager.GetPlayerData().lastEarning_time = MoneyUtil.GetUnixTimeStamp();
             // The total is clamped to gold_limit after adding, and nothing more is added once it
             // is at or above the limit.
             if (GameGlobal.Get().PRecordManager.GetPlayerData().goldEarnings > max)
@@ -519,6 +525,7 @@ public class MoneyGames
                 GameGlobal.Get().PRecordManager.GetPlayerData().goldEarnings = max;
             }
         }
+        GameGlobal.Get().PRecordManager.GetPlayerData().lastEarning_time = MoneyUtil.GetUnixTimeStamp();
 
         return GameGlobal.Get().PRecordManager.GetPlayerData().goldEarnings;
     }
@@ -1122,6 +1129,7 @@ public class MoneyGames
         //检查是哪个奖励
         int lastPoint = GameGlobal.Get().PRecordManager.GetGameData().dailyPoint;
         GameGlobal.Get().PRecordManager.GetGameData().dailyPoint += point;
+        GameGlobal.Get().PRecordManager.SaveGameData();
         foreach (KeyValuePair<string, DailyActivityConfig> item in config)
         {
             int target = int.Parse(item.Value.avtivityValue);

@@ -68,6 +68,7 @@ public class UIHongBaoOpen : UIBase {
         ad = MoneyADUtil.SceneId.NoAD;
         if (_callback != null) {
             _callback();
+            _callback = null;
         }
     }
 }

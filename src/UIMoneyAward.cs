@@ -168,8 +168,9 @@ public class UIMoneyAward : UIBase
     {
         timeSpace.SetActive(false);
         autoClose = false;
-        // Clearing the callback stops a later show from reusing it.
+        // Clearing the callback and the text stops a later show from reusing them.
         _callback = null;
+        txt_descpribe.text = "";
         UIManager.Get().hide(UIName.UIMoneyAward);
     }
 

@@ -28,14 +28,13 @@ public class UIMoneyRain : UIBase
     protected override void Update()
     {
         base.Update();
-        // tempTime also runs while waiting, and is reset only when the countdown ends.
-        tempTime += Time.deltaTime;
         if (status == 0)
         {
             return;
         }
         else if (status == 1)
         {
+            tempTime += Time.deltaTime;
             // Shows 3, 2, 1; the sound plays once per changed digit.
             string t = (3 - Mathf.FloorToInt(tempTime)).ToString();
             if (txt_timeCount1.text != t)

@@ -131,6 +131,8 @@ public class UITixian2030 : UIBase
         {
             item.Find("bg2").gameObject.SetActive(true);
             item.Find("Button").gameObject.SetActive(true);
+            // Only a tier that CheckTixian2030 lets cash out gets an enabled button.
+            item.Find("Button").GetComponent<Button>().interactable = result == 0;
             if (result == 2)
             {
                 needAutoReflesh = true;

@@ -104,6 +104,10 @@ public class UITixianNextDay : UIBase
                     GameGlobal.Get().PWorld.GetEntityManager<TixianNextDayItemManager>().CreateEntity<TixianNextDayItemEntity>("UI/UITixianNextDayItem").ShowDay1(data, list_day1.transform);
                 }
             }
+            for (int i = 1; i <= dict.Count; i++)
+            {
+                list_day1.transform.Find("item" + i).GetComponent<UITixianNextDayItem>().Day1Init(dict[i.ToString()]);
+            }
         }
     }
 

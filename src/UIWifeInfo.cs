@@ -33,6 +33,7 @@ public class UIWifeInfo : UIBase {
             btn_change.SetActive(true);
             btn_change.GetComponent<Button>().onClick.AddListener(()=>{
                 GameGlobal.Get().PRecordManager.GetGameData().wifeShowing = select;
+                GameGlobal.Get().PRecordManager.SaveGameData();
                 CustomEventManager.Instance().PostEvent(CustomEventId.Quqi);
                 UIManager.Get().hide(UIName.UIWifeInfo);
             });

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,6 +43,7 @@ public class ActivityTests
     static string Label(string path) => Find<Text>(path).text;
     static UIMoneyAward Award(TestGame game) => game.Panel<UIMoneyAward>(UIName.UIMoneyAward);
     static string Toast(TestGame game) => Label("UIToast/text");
+    static string Saved(TestGame game) => File.ReadAllText(Path.Combine(game.Data, "game_data.json"));
 
     // ---- J15 check-in ----
 
@@ -154,6 +156,7 @@ public class ActivityTests
 
         int gold = PlayerData.gold;
         game.Run("send UIMoneyQuest/questList/item_9 OnClick", "wait 3");
+        Assert.Contains("\"dailyPoint\":5", Saved(game));
         Assert.Equal("2500", Award(game).txt_value.text);
         Tap(game, "UIMoneyAwardShow/btn_gold");
         Assert.Equal(gold + 2500, PlayerData.gold);
@@ -461,13 +464,20 @@ public class ActivityTests
         }
         Assert.Equal(13, GameData.promotionLevel);
 
-        // the next four points at rank 13 spin the wheel again
+        // the next four points at rank 13 spin the wheel again; its red packet runs no callback of the online packet before it
         GameData.promotionPoint = 4;
         game.Run("key escape", "wait 2.1");
+        Tap(game, "UIStart/btn_onlinehongbao", "UIHongBaoOpen/btn_ling");
+        int online = GameData.onlineHongbaoCount;
+        foreach (PromotionSlotConfig red in JsonReader.Get().ReadConfigs<PromotionSlotConfig>().Values)
+        {
+            red.weight = red.icon == "红包" ? "1" : "0";
+        }
         Tap(game, "UIStart/btn_shenggguan", "UIGuanZhi/btn_jinsheng", "UIShengGuanZhuanPan/btn_get");
         game.Run("wait 10");
         Assert.False(game.Shown("UIShengGuanZhuanPan"));
-        Assert.True(game.Shown("UIMoneyAwardShow") || game.Shown("UIHongBaoOpen"));
+        Tap(game, "UIHongBaoOpen/btn_ling");
+        Assert.Equal(online, GameData.onlineHongbaoCount);
     }
 
     // ---- J21 brides ----
@@ -511,6 +521,12 @@ public class ActivityTests
         Tap(game, "UIStart/btn_quqi", "UIMarryWife/btn_marrys");
         Assert.Equal(2, GameData.wifeWeddingRecord);
         Assert.Equal(2, GameData.wifeList.Split('|').Length);
+
+        // the first bride put on display again is kept
+        Tap(game, "UIMarryWife/btn_close", "UIBuilding/wife");
+        GameObject.Find("UIWifes").GetComponentsInChildren<UIWifeItem>().First(c => c.lbl_name.text == ReadWife(bride).name).GetComponent<Button>().onClick.Invoke();
+        Tap(game, "UIWifeInfo/btn_change");
+        Assert.Contains("\"wifeShowing\":\"" + bride + "\"", Saved(game));
     }
 
     [Fact]

@@ -185,7 +185,11 @@ public class CashOutTests
         Assert.Equal("再看<color=red>3次</color>视频 明日登陆即可提现", Item(panel.list_day1, 1).text_content.text);
         game.Run("send UITixianNextDay/list_day1/item1 OnClickDay1");
         game.WaitFor(() => MoneyGames.Get().CheckGlobalQuest() == 1);
+        Assert.Equal("再看<color=red>2次</color>视频 明日登陆即可提现", Item(panel.list_day1, 1).text_content.text);
         game.Run("send UITixianNextDay OnBtnClose");
+        WatchAds(3);
+        game.Run("tap UIStart/btn_tixianNextDay", "send UITixianNextDay OnBtnClose");
+        Assert.Equal("再看<color=red>6次</color>视频 明日登陆即可提现", Item(panel.list_day1, 3).text_content.text);
 
         MoneyUtil.offsetTime += 86400;
         game.Run("tap UIStart/btn_tixianNextDay");
@@ -240,7 +244,9 @@ public class CashOutTests
         game.Run("tap UIStart/btn_tixian", "send UITixian OnBtn30Click");
         UITixian2030 panel = game.Panel<UITixian2030>(UIName.UITixian2030);
         Transform list = panel.list.transform;
+        Button Button(string item) => list.Find(item + "/Button").GetComponent<Button>();
         Assert.Equal("再看10次视频即可提现", Text(list, "item1"));
+        Assert.False(Button("item1").interactable);
         Assert.Equal("请先完成上一档提现", Text(list, "item2"));
         game.Run("send UITixian2030 OnBtnTixian 2", "wait 1");
         Assert.DoesNotContain("/wallet/cash", game.Log.ToString());
@@ -248,6 +254,7 @@ public class CashOutTests
         WatchAds(10);
         game.Run("send UITixian2030 OnBtnClose", "send UITixian OnBtn30Click");
         Assert.Equal("可立即提现到微信", Text(list, "item1"));
+        Assert.True(Button("item1").interactable);
         game.Run("send UITixian2030 OnBtnTixian 1");
         game.WaitFor(() => Game.tixian2030QuestId == 2);
 
@@ -257,6 +264,7 @@ public class CashOutTests
         Assert.Equal("此档位已提现", Text(list, "item1"));
         Assert.Equal("item1", list.GetChild(list.childCount - 1).name);
         Assert.EndsWith("后\n可立即提现", Text(list, "item2"));
+        Assert.False(Button("item2").interactable);
     }
 
     [Fact]

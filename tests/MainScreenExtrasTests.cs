@@ -128,9 +128,11 @@ public class MainScreenExtrasTests
         Assert.Contains("PlayAD [红包雨]", game.Log.ToString());
         Assert.True(game.Shown("UIMoneyRain"));
 
-        game.Run("send UIMoneyRain OnBtnStart", "wait 3.2");
+        game.Run("tap UIMoneyRain/obj_list/UIMoneyRainItem(Clone)"); // none has fallen yet: nothing is tapped
+        game.Run("send UIMoneyRain OnBtnStart", "wait 3.23");
         // The first packet of the list is tapped each time (the lowest); a packet leaves every third
-        // frame and hangs hidden in the list for one, so the taps come every ninth frame.
+        // frame and hangs hidden in the list for one, so the taps come every ninth frame, off those frames
+        // (the wait sets that phase).
         for (int i = 0; i < 20; i++)
         {
             game.Run("tap UIMoneyRain/obj_list/UIMoneyRainItem(Clone)", "wait 0.27");
@@ -148,7 +150,7 @@ public class MainScreenExtrasTests
     public void RedPacketRainCountsDownThreeSecondsThenRainsForTen()
     {
         using TestGame game = Game();
-        game.Run("tap UIStart/btn_hongbaoyu", "wait 0.2", "send UIMoneyRain OnBtnStart");
+        game.Run("tap UIStart/btn_hongbaoyu", "wait 4", "send UIMoneyRain OnBtnStart");   // the countdown waits for Start
         UIMoneyRain rain = game.Panel<UIMoneyRain>(UIName.UIMoneyRain);
         Assert.Equal("3", rain.txt_timeCount1.text);
         game.Run("wait 1");
@@ -192,6 +194,10 @@ public class MainScreenExtrasTests
         Assert.False(game.Shown("UIMoneyRain"));
         Assert.False(Active("btn_hongbaoyu/tip"));
         Assert.True(game.Shown("UIStart/btn_hongbaoyu"));
+
+        Data.hongbaoyuRefreshTime = MyTimeUtil.GetUnixTimeStamp() - 1; // the daily reset point passed
+        game.Run("wait 1.1");
+        Assert.Equal("今日免费3次", start.lbl_hongbaoyu.text);
     }
 
     // ---- J11 chest, J12 lantern ----
@@ -343,9 +349,12 @@ public class MainScreenExtrasTests
         game.Run("tap UIStart/btn_setting", "wait 0.1");
         Assert.Equal(Application.version, game.Panel<UISetting>(UIName.UISETTING).txt_version.text);
 
-        game.Run("send UISetting ShowWeb1", "send UISetting ShowWeb2");
+        // the back key closes a shown page and goes no further
+        game.Run("send UISetting ShowWeb1", "key escape", "send UISetting ShowWeb2", "key escape");
         Assert.Contains("UniWebView show https://docs.example/legal/terms-of-use.html", game.Log.ToString());
-        Assert.Contains("UniWebView show https://docs.example/legal/privacy.html", game.Log.ToString());
+        Assert.Contains("UniWebView closed https://docs.example/legal/privacy.html", game.Log.ToString());
+        Assert.True(game.Shown("UISetting"));
+        Assert.False(Application.quitRequested);
 
         game.Run("send UISetting CloseSelf");
         Assert.False(game.Shown("UISetting"));

@@ -50,6 +50,8 @@ public class MainScreenTests
         game.Run("wait 2.1");
         Assert.Equal(Level.gold_limit, Text("UIStart/lbl_shengchan_yuanbao"));
         Assert.True(game.Shown("UIStart/hand_tip"));
+        MoneyUtil.offsetTime += 1000;   // time spent at the limit earns nothing, now or after the claim
+        game.Run("wait 2.1");
 
         int gold = P.gold;
         game.Run("tap UIStart/btn_getearning", "wait 1");
@@ -60,6 +62,8 @@ public class MainScreenTests
         Assert.Equal(((MoneyData)P.gold).getShowLabel(), Text("UIStart/lbl_my_yuanbao"));
         Assert.Equal("36000", Text("UIMoneyShow/txt_value"));
         Assert.Contains("\"gold\":" + P.gold, File.ReadAllText(Path.Combine(game.Data, "player_data.json")));
+        game.Run("wait 2.1");
+        Assert.Equal("0", Text("UIStart/lbl_shengchan_yuanbao"));
     }
 
     [Fact]
@@ -182,12 +186,13 @@ public class MainScreenTests
     {
         using TestGame game = Started();
         G.freeGoldRefreshTime = Tomorrow;
-        G.freeGoldAwardCount = 6;   // the first group is 7 awards
+        G.freeGoldAwardIndex = 1;
+        G.freeGoldAwardCount = 6;   // the second group is 7 awards, the third 8: the offer doubles the 7
         G.freeGoldStepNow = 7;
         int gold = P.gold;
         game.Run("tap UIStart/btn_mianfeilingnqian", "wait 1.1");
         Assert.Equal(gold + 500, P.gold);
-        Assert.Equal(1, G.freeGoldAwardIndex);
+        Assert.Equal(2, G.freeGoldAwardIndex);
         Assert.Equal("休息一下", Text("UIMoneyAwardShow/txt_title"));
         Assert.Equal("3500", Text("UIMoneyAwardShow/txt_value"));
         Assert.True(game.Shown("UIStart/lbl_mianfeilingqian_timer"));
@@ -210,6 +215,8 @@ public class MainScreenTests
         game.Run("tap UIStart/btn_mianfeilingnqian");
         Assert.Equal("当前没有奖励可以领取。", Toast());
         Assert.False(game.Shown("UIMoneyAwardShow"));
+        Shake(game, 2);   // the next award window does not keep the doubling text
+        Assert.Equal("", Text("UIMoneyAwardShow/txt_descpribe"));
 
         MoneyUtil.offsetTime += 31;
         game.Run("tap UIStart/btn_mianfeilingnqian", "wait 1.1");
@@ -251,6 +258,7 @@ public class MainScreenTests
         float value = float.Parse(Text("UIMoneyAwardShow/txt_value"));
         Assert.InRange(value, 0.3f, 0.6f);
         Assert.Equal(3, G.yaoyaoCount);
+        Assert.Contains("\"yaoyaoCount\":3", File.ReadAllText(Path.Combine(game.Data, "game_data.json")));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
-// Stand-in for UniWebView: no page is drawn; it logs the page it loads and shows. The back key
-// (Escape) closes it as on Android: OnShouldClose is raised, and when it allows, the view goes.
+// Stand-in for UniWebView: no page is drawn; it logs the page it loads and shows. While shown it
+// takes the back key (Escape) from the game, as its window does on Android: OnShouldClose is
+// raised, and when it allows, the view goes.
 using UnityEngine;
 
 public class UniWebView : MonoBehaviour
@@ -10,7 +11,7 @@ public class UniWebView : MonoBehaviour
     public RectTransform ReferenceRectTransform { get; set; }
 
     string url;
-    bool toolbar, shown;
+    bool toolbar;
 
     public void SetShowToolbar(bool show, bool animated = false, bool onTop = true, bool adjustInset = false)
     {
@@ -25,16 +26,16 @@ public class UniWebView : MonoBehaviour
 
     public bool Show()
     {
-        shown = true;
+        Input.backKeyWindows.Add(Back);
         Debug.Log("UniWebView show " + url + (toolbar ? " (toolbar)" : ""));
         return true;
     }
 
-    void Update()
+    void Back()
     {
-        if (shown && Input.GetKeyUp(KeyCode.Escape) && (OnShouldClose == null || OnShouldClose(this)))
+        if (OnShouldClose == null || OnShouldClose(this))
         {
-            shown = false;
+            Input.backKeyWindows.Remove(Back);
             Debug.Log("UniWebView closed " + url);
             Destroy(gameObject);
         }

@@ -29,6 +29,10 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_PressedSince = new HashSet<KeyCode>(), s_ReleasedSince = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
 
+        // Windows of their own over the game (web views): while one is shown, the last one shown
+        // takes the back key alone, and the scripts do not see it.
+        public static readonly List<System.Action> backKeyWindows = new List<System.Action>();
+
         // No pointer is driven here: the button is never held, the position stays at the origin.
         public static Vector3 mousePosition => Vector3.zero;
 
@@ -59,10 +63,19 @@ namespace UnityEngine
             s_Up.UnionWith(s_ReleasedSince);
             s_PressedSince.Clear();
             s_ReleasedSince.Clear();
+            if (backKeyWindows.Count > 0)
+            {
+                s_Down.Remove(KeyCode.Escape);
+                if (s_Up.Remove(KeyCode.Escape))
+                {
+                    Frame.Guard(backKeyWindows[backKeyWindows.Count - 1]);
+                }
+            }
         }
 
         internal static void Reset()
         {
+            backKeyWindows.Clear();
             s_Held.Clear();
             s_PressedSince.Clear();
             s_ReleasedSince.Clear();
