@@ -60,6 +60,7 @@ public class CashOutTests
     }
 
     static string Text(Transform list, string item) => list.Find(item + "/Text").GetComponent<Text>().text;
+    static Button Button(Transform list, string item) => list.Find(item + "/Button").GetComponent<Button>();
 
     static UITixianNextDayItem Item(GameObject list, int i) => list.transform.Find("item" + i).GetComponent<UITixianNextDayItem>();
 
@@ -244,9 +245,8 @@ public class CashOutTests
         game.Run("tap UIStart/btn_tixian", "send UITixian OnBtn30Click");
         UITixian2030 panel = game.Panel<UITixian2030>(UIName.UITixian2030);
         Transform list = panel.list.transform;
-        Button Button(string item) => list.Find(item + "/Button").GetComponent<Button>();
         Assert.Equal("再看10次视频即可提现", Text(list, "item1"));
-        Assert.False(Button("item1").interactable);
+        Assert.False(Button(list, "item1").interactable);
         Assert.Equal("请先完成上一档提现", Text(list, "item2"));
         game.Run("send UITixian2030 OnBtnTixian 2", "wait 1");
         Assert.DoesNotContain("/wallet/cash", game.Log.ToString());
@@ -254,7 +254,7 @@ public class CashOutTests
         WatchAds(10);
         game.Run("send UITixian2030 OnBtnClose", "send UITixian OnBtn30Click");
         Assert.Equal("可立即提现到微信", Text(list, "item1"));
-        Assert.True(Button("item1").interactable);
+        Assert.True(Button(list, "item1").interactable);
         game.Run("send UITixian2030 OnBtnTixian 1");
         game.WaitFor(() => Game.tixian2030QuestId == 2);
 
@@ -264,7 +264,7 @@ public class CashOutTests
         Assert.Equal("此档位已提现", Text(list, "item1"));
         Assert.Equal("item1", list.GetChild(list.childCount - 1).name);
         Assert.EndsWith("后\n可立即提现", Text(list, "item2"));
-        Assert.False(Button("item2").interactable);
+        Assert.False(Button(list, "item2").interactable);
     }
 
     [Fact]
@@ -305,14 +305,13 @@ public class CashOutTests
         Assert.False(game.Shown("UITixianLevel"));
         UITixianLevel50 panel = game.Panel<UITixianLevel50>(UIName.UITixianLevel50);
         Transform list = panel.list.transform;
-        Button Button(string item) => list.Find(item + "/Button").GetComponent<Button>();
         Assert.Equal("再看10次视频即可提现", Text(list, "item1"));
-        Assert.False(Button("item1").interactable);
+        Assert.False(Button(list, "item1").interactable);
 
         WatchAds(10);
         game.Run("send UITixianLevel50 OnBtnClose", "tap UIStart/btn_tixianLevelUp", "send UITixianLevel OnBtn50");
         Assert.Equal("可立即提现到微信", Text(list, "item1"));
-        Assert.True(Button("item1").interactable);
+        Assert.True(Button(list, "item1").interactable);
         game.Run("send UITixianLevel50 OnBtnTixian 1");
         game.WaitFor(() => Game.tixianLevel50QuestId == 2);
 
@@ -321,7 +320,7 @@ public class CashOutTests
         Assert.Equal(10, panel.slider.value);
         Assert.Equal("此档位已提现", Text(list, "item1"));
         Assert.EndsWith("后\n可立即提现", Text(list, "item2"));
-        Assert.False(Button("item2").interactable);
+        Assert.False(Button(list, "item2").interactable);
     }
 
     [Fact]
