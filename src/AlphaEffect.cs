@@ -30,6 +30,12 @@ public class AlphaEffect : MonoBehaviour
     /// </summary>
     public void PlayEffect()
     {
+        // Played again (after StopEffect): the same fade goes on, not a second one beside it.
+        if (cur_tweener.IsActive())
+        {
+            cur_tweener.Play();
+            return;
+        }
         // Needs an Image. Fades alpha to 0 and back with no end, because -1 loops forever and Yoyo
         // reverses. time is one half-cycle.
         var tweener = gameObject.GetComponent<Image>().DOFade(0, time);
@@ -44,7 +50,10 @@ public class AlphaEffect : MonoBehaviour
     public void StopEffect()
     {
         
-        // Requires PlayEffect to have run first. Pausing leaves alpha wherever it stopped.
-        cur_tweener.Pause();
+        // Pausing leaves alpha wherever it stopped; before any PlayEffect there is nothing to pause.
+        if (cur_tweener != null)
+        {
+            cur_tweener.Pause();
+        }
     }
 }

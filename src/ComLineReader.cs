@@ -22,8 +22,6 @@ public class ComLineReader : MonoBehaviour
     void Update()
     {
         line.SetPosition(0, player.position);
-        // The hook end uses localPosition, so the line meets the hook only when the hook's parent
-        // sits at the world origin.
-        line.SetPosition(1, hook.localPosition);
+        line.SetPosition(1, hook.position);
     }
 }

@@ -22,13 +22,30 @@ public class ComTween : EntityComponent
 		transform.DOKill();
 	}
 
+	// A sequence takes tweens only until it has started (on the next frame): a tween added later
+	// goes into a new sequence that first waits out what is left of the running one.
+	private Sequence Seq()
+	{
+		if (seq.IsActive() && !seq.IsInitialized())
+		{
+			return seq;
+		}
+		Sequence next = DOTween.Sequence();
+		if (seq.IsActive())
+		{
+			next.AppendInterval(Mathf.Max(0, seq.Duration() - seq.Elapsed()));
+		}
+		seq = next;
+		return seq;
+	}
+
 	public Tweener ScaleTo(Vector3 scale, float time,Ease ease = Ease.Linear)
 	{
 		// Tweens appended to seq run one after another in call order. seq is created in Start, so
 		// these methods must not be called before Start has run.
 		var tween = transform.DOScale(scale, time);
 		tween.SetEase(ease);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -36,7 +53,7 @@ public class ComTween : EntityComponent
 	{
 		var tween = transform.DORotate(rotate, time);
 		tween.SetEase(Ease.OutCirc);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -44,7 +61,7 @@ public class ComTween : EntityComponent
 	{
 		var tween = transform.DOLocalRotate(rotate, time);
 		tween.SetEase(Ease.OutCirc);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -72,7 +89,7 @@ public class ComTween : EntityComponent
 	{
 		var tween = transform.DOMove(position, time);
 		tween.SetEase(ease);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -80,7 +97,7 @@ public class ComTween : EntityComponent
 	{
 		var tween = transform.DOLocalMove(position, time);
 		tween.SetEase(ease);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -88,7 +105,7 @@ public class ComTween : EntityComponent
 	{
 		var tween = transform.DOLocalMoveZ(positionY, time);
 		tween.SetEase(ease);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 
@@ -98,7 +115,7 @@ public class ComTween : EntityComponent
 		// material instance, so only this object fades.
 		var tween = gameObject.GetComponent<MeshRenderer>().material.DOFade(fade, time);
 		tween.SetEase(Ease.OutCirc);
-		seq.Append(tween);
+		Seq().Append(tween);
 		return tween;
 	}
 }

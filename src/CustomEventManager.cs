@@ -47,9 +47,14 @@ public class CustomEventManager {
 	public void PostEvent(string event_name, params object[] all_params){
 		if (true == event_handlers.ContainsKey (event_name)) {
 			List<EventHandler> list = event_handlers [event_name];
-			// Count is re-read on each pass, so handlers added during a post run in that post.
+			// Count is re-read on each pass, so handlers added during a post run in that post; when a
+			// handler removes itself (or one before it), the next one moved down to this index.
 			for (int i = 0;i < list.Count; i++) {
-				list [i] (all_params);
+				EventHandler handler = list [i];
+				handler (all_params);
+				if (i < list.Count && list [i] != handler) {
+					i--;
+				}
 			}
 		}
 	}

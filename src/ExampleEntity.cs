@@ -50,7 +50,7 @@ public class ExampleEntity : Entity
 			{
 				// Wraps the position by 100. For example, z = -50.5 becomes 49.5, so the gap is
 				// kept without jumping.
-				PRes.transform.localPosition = new Vector3(0, 0, 50 + PRes.transform.localPosition.z + 50);
+				PRes.transform.localPosition = new Vector3(PRes.transform.localPosition.x, PRes.transform.localPosition.y, 50 + PRes.transform.localPosition.z + 50);
 			}
 		}
     }

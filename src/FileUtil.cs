@@ -43,10 +43,8 @@ public class FileUtil
 		// When tarPath is not an existing folder, no file is copied and no error is raised.
 		if (Directory.Exists (tarPath)) {
 			foreach(string str in filePathArr) {
-				// The target name is the text after the last '/'; a path with no '/' keeps its
-				// whole text.
-				var arr = str.Split ('/');
-				path [str] = tarPath + "/" + arr [arr.Length - 1];
+				// The target name is the file's name, after the platform's last separator.
+				path [str] = tarPath + "/" + Path.GetFileName (str);
 			}
 		}
 

@@ -160,7 +160,7 @@ public class MoneyUtil
 
         for (int i = 0; i < list.Length; i++)
         {
-            int randIndex = seek.Next(list.Length);
+            int randIndex = seek.Next(i, list.Length);
             string temp = list[i];
             list[i] = list[randIndex];
             list[randIndex] = temp;

@@ -31,13 +31,13 @@ public class MyTimeUtil
     {
         if (time >= 60)
         {
-            // Seconds are not zero-padded: 125 gives "2:5".
-            return Mathf.Floor(time / 60) + ":" + Mathf.Floor(time % 60);          
+            // Seconds are zero-padded: 125 gives "2:05".
+            return Mathf.Floor(time / 60) + ":" + Mathf.Floor(time % 60).ToString("00");          
         }
         else
         {
-            // 7 gives "00:7".
-            return "00:" + time;
+            // 7 gives "00:07".
+            return "00:" + time.ToString("00");
         }
     }
 
@@ -50,15 +50,15 @@ public class MyTimeUtil
     {
         if (time >= 3600)
         {
-            return Mathf.Floor(time / 3600) + ":" + Mathf.Floor((time % 3600) / 60) + ":" + Mathf.Floor((time % 3600) % 60);           
+            return Mathf.Floor(time / 3600) + ":" + Mathf.Floor((time % 3600) / 60).ToString("00") + ":" + Mathf.Floor((time % 3600) % 60).ToString("00");           
         }
         else if (time >= 60)
         {
-            return "00:" + Mathf.Floor(time / 60) + ":" + Mathf.Floor(time % 60);           
+            return "00:" + Mathf.Floor(time / 60).ToString("00") + ":" + Mathf.Floor(time % 60).ToString("00");           
         }
         else
         {
-            return "00:00:" + time;
+            return "00:00:" + time.ToString("00");
         }
     }
 

@@ -33,8 +33,13 @@ public class ScaleEffect : MonoBehaviour {
     /// </summary>
     public void PlayEffect()
     {
-        // The target comes from the current scale, so calling this again after scaling compounds
-        // it. For example, 1 × 1.2 gives 1.2.
+        // Played again (after StopEffect): the same pulse goes on, so the scale does not grow.
+        if (cur_tweener.IsActive())
+        {
+            cur_tweener.Play();
+            return;
+        }
+        // The target comes from the current scale. For example, 1 × 1.2 gives 1.2.
         Vector3 endscale = transform.localScale * max_scale;
         // speed is the length of one half-cycle in seconds, so a larger value gives a slower
         // pulse.
@@ -49,6 +54,9 @@ public class ScaleEffect : MonoBehaviour {
     /// </summary>
     public void StopEffect()
     {
-        cur_tweener.Pause();
+        if (cur_tweener != null)
+        {
+            cur_tweener.Pause();
+        }
     }
 }

@@ -221,7 +221,7 @@ public class ActivityTests
         Assert.False(Active("UIMoney14Days/mask_active"));
         MoneyUtil.offsetTime += 3600;
         game.Run("wait 1.1");
-        Assert.Contains(Label("UIMoney14Days/txt_time"), new[] { "23:0:0", "22:59:59" });
+        Assert.Contains(Label("UIMoney14Days/txt_time"), new[] { "23:00:00", "22:59:59" });
         Assert.Equal("摇一摇3次", Label("UIMoney14Days/obj_list/quest_3/txt_name"));
         game.Run("send UIMoney14Days OnBtnClose");
         Tap(game, "UIStart/btn_yaoyiyao", "UIStart/btn_yaoyiyao", "UIStart/btn_yaoyiyao");

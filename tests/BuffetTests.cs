@@ -194,6 +194,16 @@ public class BuffetTests
         Assert.Equal(200f, go.transform.localPosition.y);
         Assert.Equal(1, done);
 
+        // later calls run one after another too, the second from where the first ends
+        tween.LocalMoveTo(Vector3.zero, 1);
+        tween.LocalMoveTo(new Vector3(0, 100, 0), 1);
+        OwnCodeTests.Steps(0.5f);
+        Assert.InRange(go.transform.localPosition.y, 95f, 105f);
+        OwnCodeTests.Steps(1);
+        Assert.InRange(go.transform.localPosition.y, 45f, 55f);
+        OwnCodeTests.Steps(0.5f);
+        Assert.Equal(100f, go.transform.localPosition.y);
+
         tween.ScaleTo(Vector3.one * 3, 1);
         OwnCodeTests.Steps(0.5f);
         tween.KillAll();
@@ -220,6 +230,12 @@ public class BuffetTests
         reader.hook.position = new Vector3(7, -8, 9);
         Frame.Step(0.02f);
         Assert.Equal(new Vector3(7, -8, 9), line.GetPosition(1));
+
+        // a hook under a moved parent: the line still ends at the hook
+        reader.hook.SetParent(reader.player);
+        reader.hook.localPosition = new Vector3(0, -4, 0);
+        Frame.Step(0.02f);
+        Assert.Equal(new Vector3(1, -2, 3), line.GetPosition(1));
     }
 
     [Fact]

@@ -201,7 +201,15 @@ public class HelperTests
         events.UnRegisterEvent("e", handler);
         events.PostEvent("e", 3);
         events.PostEvent("nobody listens", 4);
-        Assert.Equal(new object[] { 1, 1, 2 }, calls);
+
+        // a one-shot handler leaving while the event is posted: the next one still gets that post
+        CustomEventManager.EventHandler once = null;
+        once = p => { calls.Add("once"); events.UnRegisterEvent("f", once); };
+        events.RegisterEvent("f", once);
+        events.RegisterEvent("f", handler);
+        events.PostEvent("f", 5);
+        events.PostEvent("f", 6);
+        Assert.Equal(new object[] { 1, 1, 2, "once", 5, 6 }, calls);
     }
 
     [Fact]

@@ -175,7 +175,7 @@ public class MainScreenExtrasTests
         UIStart start = game.Panel<UIStart>(UIName.UIStart);
         game.Run("tap UIStart/btn_hongbaoyu", "wait 0.5", "send UIMoneyRain OnBtnStart", "wait 14");
         Assert.Equal(1, Data.hongbaoyu);
-        Assert.Contains(start.lbl_hongbaoyu.text, new[] { "1:0", "00:59", "00:58" }); // game seconds pass faster than the clock here
+        Assert.Contains(start.lbl_hongbaoyu.text, new[] { "1:00", "00:59", "00:58" }); // game seconds pass faster than the clock here
         game.Run("tap UIStart/btn_hongbaoyu");
         Assert.Equal("红包雨冷却中 请稍后再来哦~", Toast(game));
         Assert.False(game.Shown("UIMoneyRain"));

@@ -66,7 +66,7 @@ namespace Config
             AllData.Add("11",new unitsCell("ag"));
             AllData.Add("12",new unitsCell("ah"));
             AllData.Add("13",new unitsCell("ai"));
-            AllData.Add("14",new unitsCell("aj "));
+            AllData.Add("14",new unitsCell("aj"));
             AllData.Add("15",new unitsCell("ak"));
             AllData.Add("16",new unitsCell("al"));
             AllData.Add("17",new unitsCell("am"));

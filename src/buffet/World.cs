@@ -171,6 +171,7 @@ namespace buffet
         {
             if (disposing)
             {
+                _mgrs.Clear();
                 _evtListeners.Clear();
                 _modules.Clear();
             }

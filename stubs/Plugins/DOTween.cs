@@ -59,11 +59,13 @@ namespace DG.Tweening
     {
         public TweenCallback onComplete;
         internal bool killed, paused, started;
+        internal float elapsed;
 
         // Runs dt seconds; returns the time left over when it ends there, else -1 (also when it
         // stops because its target was destroyed: killed without onComplete).
         internal abstract float Run(float dt);
         internal abstract bool Targets(object target);
+        internal abstract float Length();
 
         internal void Complete()
         {
@@ -82,7 +84,7 @@ namespace DG.Tweening
     public class Tweener : Tween
     {
         internal object target;
-        internal float duration, elapsed;
+        internal float duration;
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loopType;
@@ -90,6 +92,7 @@ namespace DG.Tweening
         internal Action<float> apply;    // sets the eased value (0 = start, 1 = end)
 
         internal override bool Targets(object o) { return ReferenceEquals(target, o); }
+        internal override float Length() { return loops < 0 ? float.PositiveInfinity : duration * loops; }
 
         internal override float Run(float dt)
         {
@@ -131,6 +134,7 @@ namespace DG.Tweening
         int index;
 
         internal override bool Targets(object o) { return items.Exists(t => t.Targets(o)); }
+        internal override float Length() { float sum = 0; foreach (var t in items) sum += t.Length(); return sum; }
 
         // Chains t after the others while the sequence has not started; once it has, t is left to
         // play on its own.
@@ -142,9 +146,16 @@ namespace DG.Tweening
             return this;
         }
 
+        // A pause of that many seconds before what is appended next.
+        public Sequence AppendInterval(float interval)
+        {
+            return Append(new Tweener { duration = interval, apply = k => { } });
+        }
+
         internal override float Run(float dt)
         {
             started = true;
+            elapsed += dt;
             while (index < items.Count)
             {
                 float left = items[index].Run(dt);
@@ -156,9 +167,19 @@ namespace DG.Tweening
                 dt = left;
                 index++;
             }
+            elapsed -= dt;
             Complete();
             return dt;
         }
+    }
+
+    // A tween's state: alive, started, its whole length and the time it has run.
+    public static class TweenExtensions
+    {
+        public static bool IsActive(this Tween t) { return t != null && !t.killed; }
+        public static bool IsInitialized(this Tween t) { return t.started; }
+        public static float Duration(this Tween t) { return t.Length(); }
+        public static float Elapsed(this Tween t) { return t.elapsed; }
     }
 
     public static class TweenSettingsExtensions
