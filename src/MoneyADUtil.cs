@@ -81,6 +81,7 @@ public class MoneyADUtil
         }
         _sceneIdNow = scene;
         _ADNeedShow = true;
+        _ADLoadTime = 0;
         _OnRewardAdback = onRewardAdBack;
         DoSomethingBeforeVideo();
         string sceneId;
@@ -223,6 +224,11 @@ public class MoneyADUtil
         _ADNeedShow = false;
         UIManager.Get().hide(UIName.UIMask);
         FPSCommon.Get().Toast("服务器忙，请稍后再试");
+        if (_OnRewardAdback != null)
+        {
+            _OnRewardAdback(false);
+            _OnRewardAdback = null;
+        }
     }
 
     public long GetADTimeCd()

@@ -60,7 +60,8 @@ public class MoneyAwardManager {
 
 	public void SendAward(GameCurrency.CurrencyType type, float value, bool adOver = false)
 	{
-		prepareAward (type, value);
+		// Video type 2: an ad seen (adOver) gives videoPower times the value.
+		prepareAward (type, value, 2);
 		SendAward (adOver);
 	}
 

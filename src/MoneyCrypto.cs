@@ -26,6 +26,8 @@ public class MoneyCrypto
 		};
 		ICryptoTransform cTransform = rm.CreateEncryptor();
 		Byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		cTransform.Dispose();
+		rm.Dispose();
 		return Convert.ToBase64String(resultArray, 0, resultArray.Length);
 	}
 
@@ -50,6 +52,8 @@ public class MoneyCrypto
 
 		ICryptoTransform cTransform = rm.CreateDecryptor();
 		Byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		cTransform.Dispose();
+		rm.Dispose();
 		return Encoding.UTF8.GetString(resultArray);
 	}
 }

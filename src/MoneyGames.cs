@@ -578,7 +578,6 @@ public class MoneyGames
         // Every 10th chest of the day (10, 20, ...) gives a red packet instead of gold.
         if (GameGlobal.Get().PRecordManager.GetGameData().chestCount % 10 == 0)
         {
-            ShowAwardWindow(GameCurrency.CurrencyType.HongBao, MoneyUtil.GetRandomHongbao());
             MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.HongBao, MoneyUtil.GetRandomHongbao(), 3, 1);
             var window = UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward);
             window.Setup("红包奖励", "");
@@ -639,15 +638,15 @@ public class MoneyGames
 
         string choose = "";
         string list = GameGlobal.Get().PRecordManager.GetGameData().wifeList;
-        if (!list.Contains(weddingConfig.wife_1))
+        if (!HaveWife(weddingConfig.wife_1))
         {
             choose = choose + weddingConfig.wife_1 + "|";
         }
-        if (!list.Contains(weddingConfig.wife_2))
+        if (!HaveWife(weddingConfig.wife_2))
         {
             choose = choose + weddingConfig.wife_2 + "|";
         }
-        if (!list.Contains(weddingConfig.wife_3))
+        if (!HaveWife(weddingConfig.wife_3))
         {
             choose = choose + weddingConfig.wife_3 + "|";
         }
@@ -695,7 +694,7 @@ public class MoneyGames
         // Bride ids run from 1 to 18.
         for (int i = 1; i <= 18; i++)
         {
-            if (list.Contains(i.ToString()))
+            if (HaveWife(i.ToString()))
             {
                 if (totallist.Length > 0)
                 {
@@ -1360,11 +1359,11 @@ public class MoneyGames
         int id = gameData.tixianNextDayQuestId;
 
         int playerDay = GetPlayerDays();
-        // From the second play day on, an unset id is set to 1, but this call still reads the row
-        // for the old id, 0.
+        // From the second play day on, an unset id is set to 1, and this call reads row 1.
         if (id == 0 && playerDay > 1)
         {
             //首次检查该任务
+            id = 1;
             GameGlobal.Get().PRecordManager.GetGameData().tixianNextDayQuestId = 1;
             GameGlobal.Get().PRecordManager.SaveGameData();
         }

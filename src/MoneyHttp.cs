@@ -149,7 +149,7 @@ public class MoneyHttp
         _OnSendTiXian = callback;
         string jsonStr = new SendCashData(money,taskName).ToJsonStr();
         // The mask shown here is hidden in OnRequestCash after the reply has been handled, even
-        // when parsing fails.
+        // when parsing fails or no reply came (the callback then gets false).
         UIManager.Get().show(UIName.UIMask);
         SendPost(ServerURL, Order_Cash, "X-User-Token", token, jsonStr, OnRequestCash);
     }
@@ -362,7 +362,7 @@ public class MoneyHttp
                 return;
             }
             // An empty or null data field means no cloud save exists; local data is kept.
-            if (responseData.data.ToString() != "" && responseData.data.ToString() != "null")
+            if (responseData.data != null && responseData.data.ToString() != "" && responseData.data.ToString() != "null")
             {
                 SendUserData userData = JsonConvert.DeserializeObject<SendUserData>(responseData.data.ToString());
                 Debug.Log("开始导入服务器存档");
@@ -453,7 +453,7 @@ public class MoneyHttp
 
     private void OnRequestBingUser(HTTPRequest request, HTTPResponse response)
     {
-        Debug.Log("Request OnRequestBingUser Finished! Text received: " + response.DataAsText);
+        Debug.Log("Request OnRequestBingUser Finished! Text received: " + response?.DataAsText);
 
         try
         {
@@ -480,13 +480,16 @@ public class MoneyHttp
         }
         catch (Exception)
         {
+            // No reply, or one that does not read: the binding failed.
+            _OnBindUserCallBack(null);
             throw;
         }
     }
 
     private void OnRequestCash(HTTPRequest request, HTTPResponse response)
     {
-        Debug.Log("Request OnRequestCash Finished! Text received: " + response.DataAsText);
+        // A failed connection gives no response: the reply handling below then reports false.
+        Debug.Log("Request OnRequestCash Finished! Text received: " + response?.DataAsText);
 
         try
         {
@@ -512,6 +515,7 @@ public class MoneyHttp
         }
         catch (Exception)
         {
+            _OnSendTiXian(false);
         }
 
         UIManager.Get().hide(UIName.UIMask);

@@ -44,6 +44,10 @@ public class MoneyWX
 
     public void ShowWXLogin()
     {
+        if (_wxWaiting)
+        {
+            return;
+        }
         string ret = SendOrder2Android.Get().WxLogin();
         // Only the exact string "SUCCESS" counts. Any other reply is toasted, including "" off
         // Android.
@@ -86,6 +90,7 @@ public class MoneyWX
                 else
                 {
                     FPSCommon.Get().Toast(arr[1]);
+                    BackToGame();
                 }
                 return;
             }
@@ -96,7 +101,8 @@ public class MoneyWX
 
     private void OnBindUserCallBack(MoneyHttp.ResponseLoginData data)
     {
-        // A null response means the bind failed, and loginData keeps its old value.
+        // A null response means the bind failed: loginData keeps its old value and the code stored
+        // before the reply goes, so the next cash-out asks for the login again.
         if (data != null)
         {
             Debug.Log("alvivo 微信授权绑定成功 " + JsonConvert.SerializeObject(data));
@@ -106,6 +112,7 @@ public class MoneyWX
         else
         {
             Debug.LogError("alvivo 微信授权绑定失败" );
+            GameGlobal.Get().PRecordManager.GetPlayerData().wxCode = "";
             FPSCommon.Get().Toast("alvivo 微信授权绑定失败");
         }
     }

@@ -12,7 +12,11 @@ public class SendOrder2Android : MonoBehaviour
 
     void Awake()
     {
-        _ajc = new AndroidJavaObject("com.alvivo.unity2androidlib.Unity2Android");
+        // The Java side is there on Android only; SendOrder calls it only there.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            _ajc = new AndroidJavaObject("com.alvivo.unity2androidlib.Unity2Android");
+        }
         // Get returns null until this Awake has run.
         _inst = this;
     }

@@ -26,6 +26,7 @@ public class UICollectEffeect : UIBase
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        CustomEventManager.Instance().UnRegisterEvent(CustomEventId.YuanBaoEffect, showYuanBaoEffect);
     }
 
     private void showYuanBaoEffect(object[] param)

@@ -21,8 +21,9 @@ public class UIDebug : UIBase
     public InputField input_time;
     public InputField input_lv;
     /// <summary>
-    /// Never assigned here, so the gold button adds 0 unless set from the Inspector.
+    /// The gold the add-gold button gives, set in the view (the Inspector).
     /// </summary>
+    [SerializeField]
     int jinbi;
 
     protected override void Start()
@@ -139,6 +140,7 @@ public class UIDebug : UIBase
         GameGlobal.Get().PRecordManager.ResetAllData();
         CustomEventManager.Instance().PostEvent(CustomEventId.CurrencyUpdate, new object[] { GameCurrency.CurrencyType.Gold });
         CustomEventManager.Instance().PostEvent(CustomEventId.CurrencyUpdate, new object[] { GameCurrency.CurrencyType.HongBao });
+        CustomEventManager.Instance().PostEvent(CustomEventId.CurrencyUpdate, new object[] { GameCurrency.CurrencyType.GGB });
         CustomEventManager.Instance().PostEvent(CustomEventId.CurrencyUpdate, new object[] { GameCurrency.CurrencyType.Energy });
     }   
 }

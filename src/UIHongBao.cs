@@ -16,7 +16,8 @@ public class UIHongBao : UIBase {
 
     protected override void onShow() {
         ani_hongbao.Play("hongbao_idle");
-        // Added on every show, so repeated shows stack click handlers.
+        // The panel is shown again for each packet: one click handler, not one more per show.
+        btn_ling.onClick.RemoveAllListeners();
         btn_ling.onClick.AddListener(delegate () {
             lingqu();
         });

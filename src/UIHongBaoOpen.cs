@@ -55,8 +55,16 @@ public class UIHongBaoOpen : UIBase {
                     MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.HongBao, money, 1);
                     UIManager.Get().show<UIMoneyAward>(UIName.UIMoneyAward).Setup("红包奖励", "");
                     money = 0;
+                    // Paid after the ad: resets and calls back now.
+                    ad = MoneyADUtil.SceneId.NoAD;
+                    if (_callback != null) {
+                        _callback();
+                        _callback = null;
+                    }
                 }
             });
+            // A failed or skipped ad pays nothing and keeps the ad for the next tap.
+            return;
         } else {
             UIManager.Get().hide(UIName.UIHongBaoOpen);
             MoneyAwardManager.Get().prepareAward(GameCurrency.CurrencyType.HongBao, money, 1);
@@ -64,7 +72,7 @@ public class UIHongBaoOpen : UIBase {
             money = 0;
         }
 
-        // Resets and calls back right away, even before the ad result arrives.
+        // Paid without an ad: resets and calls back right away.
         ad = MoneyADUtil.SceneId.NoAD;
         if (_callback != null) {
             _callback();

@@ -42,9 +42,7 @@ public class UILoading : UIBase {
             SendOrder2Android.Get().GetCustomerUserId();
         }
         else {
-            MoneyHttp.Get().SendLogin("000000", delegate (MoneyHttp.ResponseLoginData data) {
-                MoneyGames.Get().loginData = data;
-            });
+            MoneyHttp.Get().SendLogin("000000", LoginCallBack);
         }
     }
 

@@ -228,6 +228,8 @@ public class UIStart : UIBase
         base.OnDestroy();
         CustomEventManager.Instance().UnRegisterEvent(CustomEventId.CurrencyUpdate, onCurrencyUpdate);
         CustomEventManager.Instance().UnRegisterEvent(CustomEventId.Quqi, onQuqi);
+        MoneyEvent.Get().OnCheckGuide -= new MoneyEvent.CheckGuideCallBack(OnCheckGuide);
+        MoneyEvent.Get().OnRefreshWxInfoCallBack -= new MoneyEvent.RefreshWxInfoCallBack(RefreshWxInfo);
         SendOrder2Android.Get().HideBanner();
     }
 
@@ -674,7 +676,7 @@ public class UIStart : UIBase
     }
     void ShowCacheImg(Texture2D t)
     {
-        Sprite newSprite = Sprite.Create(t, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+        Sprite newSprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
         userImg.sprite = newSprite;
     }
 

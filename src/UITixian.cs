@@ -19,6 +19,8 @@ public class UITixian : UIBase
     public GameObject list;
     private string selectId = "";
     private string itemId = "";
+    // The tier of the request sent last: the reply finalizes it, whatever is selected by then.
+    private string sendId = "";
 
 
     protected override void Start()
@@ -98,6 +100,7 @@ public class UITixian : UIBase
         JsonModels.CashOut data = JsonReader.Get().ReadConfigs<JsonModels.CashOut>(selectId);
         // Money comes from config as a string and must parse as a float; the task name is
         // "basic_cash_task_" plus the config id.
+        sendId = selectId;
         MoneyHttp.Get().SendTiXian(float.Parse(data.Money), "basic_cash_task_" + data.id, MoneyGames.Get().loginData.token, OnHttpCallBack);
 
         ShowList();
@@ -107,11 +110,13 @@ public class UITixian : UIBase
     {
         if (success)
         {
-            // The local record is updated only after the server accepts, using the tier still held
-            // in selectId; a false result means the local balance did not cover it.
-            bool result = MoneyGames.Get().FinalTixianBase(int.Parse(selectId));
+            // The local record is updated only after the server accepts, for the tier that was sent;
+            // a false result means the local balance did not cover it.
+            bool result = MoneyGames.Get().FinalTixianBase(int.Parse(sendId));
             if (result)
             {
+                // The withdrawn tier is no longer selected, so a second tap sends nothing.
+                selectId = "";
                 ShowList();
                 FPSCommon.Get().Toast("提现申请已提交，红包随后会提现到微信");
                 // Raising TiXian refreshes any other open withdrawal screen that subscribed to

@@ -12,6 +12,8 @@ public class UITixian2030 : UIBase
     public Slider slider;
     public GameObject list;
     private int questId;
+    // The tier of the request sent last: the reply finalizes it, though questId moves on.
+    private int sendId;
     /// <summary>
     /// Set while the current tier shows a countdown so Update redraws the list every second.
     /// </summary>
@@ -82,6 +84,7 @@ public class UITixian2030 : UIBase
         if (questId == int.Parse(itemId))
         {
             JsonModels.NewPlayerD20CashOut data = JsonReader.Get().ReadConfigs<JsonModels.NewPlayerD20CashOut>(questId.ToString());
+            sendId = questId;
             MoneyHttp.Get().SendTiXian(float.Parse(data.Money), "new_player_20th_day_cash_task_" + data.id, MoneyGames.Get().loginData.token, OnHttpCallBack);
         }
     }
@@ -90,12 +93,12 @@ public class UITixian2030 : UIBase
     {
         if (success)
         {
-            bool result = MoneyGames.Get().FinalTixian2030(questId);
+            bool result = MoneyGames.Get().FinalTixian2030(sendId);
             if (result)
             {
                 // A finished tier is moved to the end of the list, as UpdateListItem does for
                 // status 0.
-                list.transform.Find("item" + questId).SetAsLastSibling();
+                list.transform.Find("item" + sendId).SetAsLastSibling();
                 FPSCommon.Get().Toast("提现申请已提交，红包随后会提现到微信");
                 MoneyEvent.Get().TiXian();
             }

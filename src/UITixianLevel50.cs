@@ -12,6 +12,8 @@ public class UITixianLevel50 : UIBase
     public Slider slider;
     public GameObject list;
     private int questId;
+    // The tier of the request sent last: the reply finalizes it, though questId moves on.
+    private int sendId;
     private bool needAutoReflesh = false;
     private float tempTime = 0;
     protected override void Start()
@@ -85,6 +87,7 @@ public class UITixianLevel50 : UIBase
         {
             // Config is looked up by the button's itemId, which equals questId at this point.
             JsonModels.NewPlayerLvUpCashOut data = JsonReader.Get().ReadConfigs<JsonModels.NewPlayerLvUpCashOut>(itemId);
+            sendId = questId;
             MoneyHttp.Get().SendTiXian(float.Parse(data.Money), "new_player_lv50_cash_task_" + data.id, MoneyGames.Get().loginData.token, OnHttpCallBack);
         }
     }
@@ -93,11 +96,11 @@ public class UITixianLevel50 : UIBase
     {
         if (success)
         {
-            bool result = MoneyGames.Get().FinalTixianLevel50(questId);
+            bool result = MoneyGames.Get().FinalTixianLevel50(sendId);
             if (result)
             {
                 // A finished tier is sent to the end of the list.
-                list.transform.Find("item" + questId).SetAsLastSibling();
+                list.transform.Find("item" + sendId).SetAsLastSibling();
                 FPSCommon.Get().Toast("提现申请已提交，红包随后会提现到微信");
                 MoneyEvent.Get().TiXian();
             }

@@ -23,6 +23,9 @@ public class UIWifeInfo : UIBase {
         lbl_info.text = info.intro + info.LiteraryQuotation;
         Debug.Log(lbl_info.minWidth);
         select = info.id;
+        // The panel is kept between shows: one listener each, not one more per show.
+        btn_close.GetComponent<Button>().onClick.RemoveAllListeners();
+        btn_change.GetComponent<Button>().onClick.RemoveAllListeners();
         btn_close.GetComponent<Button>().onClick.AddListener(()=>{
             Close();
         });

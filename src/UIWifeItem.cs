@@ -12,6 +12,8 @@ public class UIWifeItem : UnityEngine.UI.Cell {
         _wife_config = (JsonModels.WifeConfig)o;
         wife.ShowWife(_wife_config, true);
         lbl_name.text = _wife_config.name;
+        // A reused cell gets SetData again: one tap listener, not one more each time.
+        gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         gameObject.GetComponent<Button>().onClick.AddListener(()=>{
             Click();
         });

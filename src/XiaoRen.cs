@@ -51,10 +51,8 @@ public class XiaoRen : MonoBehaviour {
             // A repeat is shifted to a different face: 1→3, 2→4, 3→1, 4→2.
             bq_index = (bq_index + 1) % _biaoqing_id_num + 1;
         }
+        // The shown face is what the next repeat check compares against.
         _cur_biaoqing_id = bq_index;
-        // The stored id is the shown face advanced by one (shown 4 stores 1), and that stored
-        // value is what the next repeat check compares against.
-        _cur_biaoqing_id = (_cur_biaoqing_id % _biaoqing_id_num) + 1;
 
         string path2 = "image/biaoqing/biaoqing0-" + bq_index.ToString();
         Debug.Log(path2);

@@ -544,6 +544,13 @@ public class ActivityTests
         first.GetComponent<Button>().onClick.Invoke();
         Assert.Equal(ReadWife("1").name, Label("UIWifeInfo/lbl_name"));
         Assert.False(Active("UIWifeInfo/btn_change"));
+
+        // brides 11-13 owned: the first wedding still offers 1, 2 and 3
+        GameData.wifeList = "11|12|13";
+        PlayerData.level = 3;
+        CustomEventManager.Instance().PostEvent(CustomEventId.Quqi);
+        Tap(game, "UIWifeInfo/btn_close", "UIStart/btn_quqi", "UIMarryWife/btn_marrys");
+        Assert.Matches(@"^11\|12\|13\|[123]$", GameData.wifeList);
     }
 
     static WifeConfig ReadWife(string id) => JsonReader.Get().ReadConfigs<WifeConfig>(id);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -86,8 +87,10 @@ public class CashOutTests
     {
         using TestGame game = Main();
         NextToast(game);
+        UIManager.Get().show(UIName.UIMask);
         game.Run("send Android2Unity GetWxToken 0^用户取消");
         Assert.Equal("用户取消", Toast(game).text);
+        Assert.False(game.Shown("UIMask"));
         NextToast(game);
         game.Run("send Android2Unity GetWxToken nocode");
         Assert.Equal("微信绑定失败", Toast(game).text);
@@ -98,6 +101,7 @@ public class CashOutTests
         game.Run("send Android2Unity GetWxToken 1^0");
         game.WaitFor(() => Toast(game).text != "");
         Assert.Equal("alvivo 微信授权绑定失败", Toast(game).text);
+        Assert.Equal("", Player.wxCode);
         Assert.Null(MoneyGames.Get().loginData.user_info);
         Assert.Null(game.Panel<UIStart>(UIName.UIStart).userImg.sprite);
     }
@@ -111,7 +115,8 @@ public class CashOutTests
         game.Run("tap UIStart/btn_tixian", "send UITixian OnBtnItemClick 1");
         UITixian panel = game.Panel<UITixian>(UIName.UITixian);
         Assert.False(panel.obj_info.activeSelf);
-        game.Run("send UITixian OnBtnTixianClick");
+        // the tier is unselected before the reply comes: the reply still closes the tier sent
+        game.Run("send UITixian OnBtnTixianClick", "send UITixian OnBtnItemClick 1");
         game.WaitFor(() => Game.tixianBaseQuestId == 2);
 
         Assert.Contains("\"task_name\":\"basic_cash_task_1\"", game.Log.ToString());
@@ -164,6 +169,19 @@ public class CashOutTests
         Assert.Equal("服务器繁忙，请稍后再试", Toast(game).text);
         Assert.Equal(0.5, Player.money, 3);
         Assert.False(game.Shown("UIMask"));
+
+        // no connection to the server at all
+        FieldInfo url = typeof(MoneyHttp).GetField("ServerURL", BindingFlags.Static | BindingFlags.NonPublic);
+        object server = url.GetValue(null);
+        GameServer.GameServerHost gone = GameServer.GameServerHost.Start(0, false);
+        gone.Dispose();
+        url.SetValue(null, gone.Url);
+        NextToast(game);
+        game.Run("send UITixian OnBtnTixianClick");
+        game.WaitFor(() => Toast(game).text != "");
+        Assert.Equal("服务器繁忙，请稍后再试", Toast(game).text);
+        Assert.False(game.Shown("UIMask"));
+        url.SetValue(null, server);
 
         // the server has the upload, the Android side then reports less in hand
         Earn(game, 0);

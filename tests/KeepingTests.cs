@@ -140,9 +140,8 @@ public class KeepingTests
         UIDebug debug = game.Panel<UIDebug>(UIName.UIDEBUG);
         int gold = Player.gold;
         game.Run("tap UIDebug/btn_addjinbi", "tap UIDebug/btn_addgbb");
-        // the gold amount is a private field nothing sets
-        Assert.Equal(gold, Player.gold);
-        Assert.Equal("加金币 0", debug.btn_addjinbi.GetComponent<Text>().text);
+        Assert.Equal(gold + 100000, Player.gold);
+        Assert.Equal("加金币 100000", debug.btn_addjinbi.GetComponent<Text>().text);
         Assert.True(GameGlobal.Get().PGameCurrency.IsCurrencyEnough(GameCurrency.CurrencyType.GGB, 100));
         Assert.False(GameGlobal.Get().PGameCurrency.IsCurrencyEnough(GameCurrency.CurrencyType.GGB, 101));
 

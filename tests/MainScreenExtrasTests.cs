@@ -66,8 +66,14 @@ public class MainScreenExtrasTests
         Data.guideStep = (int)MoneyGuide.GuideStep.已完成;
         game.Run("tap UIStart/btn_hongbao");
         Assert.True(game.Shown("UIHongBaoOpen/btn_close"));
+        // the ad does not load in time: nothing is paid and the next tap asks for the ad again
+        game.Panel<UIHongBaoOpen>(UIName.UIHongBaoOpen).btn_ling.onClick.Invoke();
+        MoneyADUtil.Get().DoSomethingLoadFailed();
+        game.Run("wait 0.5");
+        Assert.Equal(1, Data.levelHongbao);
+        Assert.False(game.Shown("UIMoneyAwardShow"));
         game.Run("tap UIHongBaoOpen/btn_ling", "wait 0.5");
-        Assert.Contains("PlayAD [等级红包]", game.Log.ToString());
+        Assert.Equal(2, game.Log.ToString().Split("PlayAD [等级红包]").Length - 1);
         Assert.True(game.Shown("UIMoneyAwardShow"));
         Assert.Equal(GameCurrency.CurrencyType.HongBao, Award.type);
         Assert.Equal(2, Data.levelHongbao);

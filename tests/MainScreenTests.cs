@@ -297,6 +297,10 @@ public class MainScreenTests
         Assert.Equal((2 * value).ToString(), Text("UIMoneyShow/txt_value"));
         game.Run("send UIMoneyShow OnBtnYes");
         Assert.False(game.Shown("UIMoneyShow"));
+
+        // an award sent straight away with the ad seen doubles too
+        MoneyAwardManager.Get().SendAward(GameCurrency.CurrencyType.Gold, 10, true);
+        Assert.Equal(gold + 2 * value + 20, P.gold);
     }
 
     [Fact]

@@ -1,12 +1,25 @@
-// Stand-in for the Unity engine's Texture2D (holds nothing), Sprite (its rect) and Handheld.
+// Stand-in for the Unity engine's Texture2D (its size, no pixels), Sprite (its rect) and Handheld.
+using System;
+
 namespace UnityEngine
 {
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height) { }
+        public int width { get; private set; }
+        public int height { get; private set; }
 
-        // Nothing reads the pixels or the size: data is taken as loaded.
-        public bool LoadImage(byte[] data) { return data != null; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        // Nothing reads the pixels: data is taken as loaded, a PNG's size read from its header.
+        public bool LoadImage(byte[] data)
+        {
+            if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16));
+                height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20));
+            }
+            return data != null;
+        }
     }
 
     public class Sprite : Object
