@@ -86,32 +86,32 @@ public static class BigInt{
     public static string Sub(char[] num1, char[] num2) {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-        int flag = 0;
-        int num = 0;
+        int borrow = 0;
+        int zeroCount = 0;
         int n1 = 0;
         int l1 = num1.Length;
         int l2 = num2.Length;
 
         l1--; l2--;
         while (l1 >= 0) {
-            n1 = (l2 >= 0 ? (num1[l1] - num2[l2] - flag) : (num1[l1] - 48 - flag));
+            n1 = (l2 >= 0 ? (num1[l1] - num2[l2] - borrow) : (num1[l1] - 48 - borrow));
 
-            flag = 0;
+            borrow = 0;
 
             if (n1 < 0) {
                 n1 += 10;
 
-                flag = 1;
+                borrow = 1;
             }
 
             if (n1 > 0) {
-                for (int j = 0; j < num; ++j) {
+                for (int j = 0; j < zeroCount; ++j) {
                     sb.Insert(0, 0);
                 }
-                num = 0;
+                zeroCount = 0;
                 sb.Insert(0, n1);
             } else {
-                num++;
+                zeroCount++;
             }
 
             l1--;
@@ -129,32 +129,32 @@ public static class BigInt{
 
         // A product has at most l1 + l2 digits (99 * 99 = 9801). The digit pair i, j adds into
         // slot i + j + 1 and carries into slot i + j.
-        int[] num = new int[l1 + l2];
+        int[] digits = new int[l1 + l2];
 
         for (i = l1 - 1; i >= 0; i--)
             for (j = l2 - 1; j >= 0; j--) {
-                num[i + j + 1] += (num1[i] - 48) * (num2[j] - 48);
-                num[i + j] += num[i + j + 1] / 10;
-                num[i + j + 1] %= 10;
+                digits[i + j + 1] += (num1[i] - 48) * (num2[j] - 48);
+                digits[i + j] += digits[i + j + 1] / 10;
+                digits[i + j + 1] %= 10;
             }
 
         // 去0
         int k;
         // Leading zeros are skipped; a zero product leaves an empty string.
-        for (k = 0; k < num.Length; k++)
-            if (num[k] != 0)
+        for (k = 0; k < digits.Length; k++)
+            if (digits[k] != 0)
                 break;
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         for (i = k; i < l1 + l2; i++)
-            sb.Append(num[i]);
+            sb.Append(digits[i]);
 
         return sb.ToString();
     }
 
     /// <summary>
-    /// Long division: num holds the running remainder, and each quotient digit is found by repeated
-    /// subtraction.
+    /// Long division: each quotient digit is found by repeated subtraction from the running
+    /// remainder.
     /// </summary>
     public static string Div(char[] num1, char[] num2)
     {
@@ -173,19 +173,19 @@ public static class BigInt{
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
         int count = 0;
-        string num = "";
+        string remainder = "";
 
         for(int i = 0; i < num1.Length; i ++) {
             // The first num2.Length - 1 digits only build the prefix and yield no quotient digit.
             if (i < num2.Length - 1)
             {
-                num += (num1[i] - 48).ToString();
+                remainder += (num1[i] - 48).ToString();
             }
             else
             {
-                num += (num1[i] - 48).ToString();
-                while(CompareTwoStringNum(num.ToCharArray(), num2) >= 0) {
-                    num = Sub(num.ToCharArray(), num2);
+                remainder += (num1[i] - 48).ToString();
+                while(CompareTwoStringNum(remainder.ToCharArray(), num2) >= 0) {
+                    remainder = Sub(remainder.ToCharArray(), num2);
                     count++;
                 }
                 
@@ -212,7 +212,7 @@ public static class BigInt{
     /// digit decides. All-zero or empty inputs compare equal.
     /// </summary>
     public static int CompareTwoStringNum(char[] num1, char[] num2) {
-        int flag = 0;
+        int result = 0;
         int v1 = 0;
         int v2 = 0;
         while(v1 < num1.Length && num1[v1] == '0') {
@@ -224,14 +224,14 @@ public static class BigInt{
         }
 
         if(num1.Length - v1 > num2.Length - v2) {
-            flag = 1;
+            result = 1;
         } else if(num1.Length - v1 < num2.Length - v2) {
-            flag = -1;
+            result = -1;
         } else {
             while(v1 < num1.Length && v2 < num2.Length) {
                 if (num1[v1] != num2[v2])
                 {
-                    flag = (num1[v1] > num2[v2]) ? 1 : -1;
+                    result = (num1[v1] > num2[v2]) ? 1 : -1;
                     break;
                 }
                 v1++;
@@ -239,6 +239,6 @@ public static class BigInt{
             }
         }
 
-        return flag;
+        return result;
     }
 }

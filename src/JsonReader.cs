@@ -96,7 +96,6 @@ public class JsonReader
         if (_json_login_config != null)
             return _json_login_config;
         string key = "LoginConfig";
-        string filePath = GetConfigPath(key + ".json");
         string loadText = LoadConfig(key);
         if (loadText == null)
             return null;

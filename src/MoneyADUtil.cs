@@ -244,11 +244,11 @@ public class MoneyADUtil
     //是否有网络
     public static bool IsNetWorkAvail()
     {
-        bool flag = Application.internetReachability != NetworkReachability.NotReachable;
-        if (!flag)
+        bool available = Application.internetReachability != NetworkReachability.NotReachable;
+        if (!available)
         {
             Debug.LogWarning("没有网络 " + Application.internetReachability);
         }
-        return flag;
+        return available;
     }
 }

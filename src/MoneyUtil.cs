@@ -45,8 +45,8 @@ public class MoneyUtil
 
     public static long GetUnixTimeStamp(DateTime date)
     {
-        DateTimeOffset timeNow = new DateTimeOffset(date);
-        return timeNow.ToUnixTimeSeconds() + offsetTime;
+        DateTimeOffset dateOffset = new DateTimeOffset(date);
+        return dateOffset.ToUnixTimeSeconds() + offsetTime;
     }
 
     /// <summary>
@@ -54,8 +54,7 @@ public class MoneyUtil
     /// </summary>
     public static int GetHour()
     {
-        DateTime time = DateTime.Now;
-        return time.Hour;
+        return DateTime.Now.Hour;
     }
 
     public static GameCurrency.CurrencyType GetCurrencyTypeForString(string value)
@@ -174,8 +173,7 @@ public class MoneyUtil
         DateTimeOffset sTime = DateTimeOffset.FromUnixTimeSeconds(startTime);
         DateTimeOffset eTime = DateTimeOffset.FromUnixTimeSeconds(endTime);
         //天数差计算
-        int days = (new DateTime(eTime.Year, eTime.Month, eTime.Day) - new DateTime(sTime.Year, sTime.Month, sTime.Day)).Days;
-        return days;
+        return (new DateTime(eTime.Year, eTime.Month, eTime.Day) - new DateTime(sTime.Year, sTime.Month, sTime.Day)).Days;
     }
 
     /// <summary>
@@ -198,7 +196,6 @@ public class MoneyUtil
     {
         long startTime = GameGlobal.Get().PRecordManager.GetGameData().startGameTime;
         long endTime = MoneyUtil.GetUnixTimeStamp();
-        int days = MoneyUtil.GetDaysBetweenDate(startTime, endTime);
-        return days;
+        return MoneyUtil.GetDaysBetweenDate(startTime, endTime);
     }
 }

@@ -67,8 +67,6 @@ public class MyTimeUtil
     /// </summary>
     public static long GetNextDayFixTimeUnixTimeStamp(int hour = 0)
     {
-        long returnStamp = new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(hour)).ToUnixTimeSeconds();
-
-        return returnStamp;
+        return new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(hour)).ToUnixTimeSeconds();
     }
 }
