@@ -276,7 +276,7 @@ public class MoneyGames
         if (GameGlobal.Get().PRecordManager.GetPlayerData().level >= int.Parse(levelRedReward.level))
         {
             MoneyGuide.Get().HideGuide();
-            UnityEngine.Component window = (UnityEngine.Component)UIManager.Get().show(UIName.UIHongBaoOpen);
+            UnityEngine.Component window = UIManager.Get().show(UIName.UIHongBaoOpen);
             window.GetComponent<UIHongBaoOpen>().SetMoney(MoneyUtil.GetRandomValue(levelRedReward.min, levelRedReward.max));
             window.GetComponent<UIHongBaoOpen>().SetAD(MoneyADUtil.SceneId.等级红包);
             window.GetComponent<UIHongBaoOpen>().SetCallBack(() =>
@@ -549,8 +549,7 @@ public class MoneyGames
         }
         else
         {
-            float value = earnings;
-            MoneyAwardManager.Get().SendAward(GameCurrency.CurrencyType.Gold, value, false);
+            MoneyAwardManager.Get().SendAward(GameCurrency.CurrencyType.Gold, earnings, false);
             CustomEventManager.Instance().PostEvent(CustomEventId.YuanBaoEffect, earnings, "chanchu");
         }
     }
@@ -653,8 +652,7 @@ public class MoneyGames
         // Drops the trailing '|' left by the appends above. At least one bride must be left to
         // choose.
         choose = choose.Remove(choose.Length - 1);
-        string[] choose1 = choose.Split('|');
-        string show = MoneyUtil.RandomSimple(choose1);
+        string show = MoneyUtil.RandomSimple(choose.Split('|'));
         // wifeList is a '|'-joined list, so a separator is added only when the list already has an
         // entry.
         if (list.Length > 0)
@@ -741,7 +739,7 @@ public class MoneyGames
             info.showAD = true;
         }
         // Progress is the fraction of parts bought. For example, 3 of 4 gives 0.75.
-        info.part = (float)(GameGlobal.Get().PRecordManager.GetPlayerData().level_part) / float.Parse(levelConfig.lv_part);
+        info.part = GameGlobal.Get().PRecordManager.GetPlayerData().level_part / float.Parse(levelConfig.lv_part);
         UnityEngine.Debug.Log("max" + info.max);
         UnityEngine.Debug.Log("ready" + info.ready);
         UnityEngine.Debug.Log("gold" + info.gold);
@@ -1048,8 +1046,7 @@ public class MoneyGames
     public JsonModels.Activity14DaysConfig GetActivity14DaysConfig()
     {
         int now = GameGlobal.Get().PRecordManager.GetGameData().active14DaysNow;
-        JsonModels.Activity14DaysConfig config = JsonReader.Get().ReadConfigs<JsonModels.Activity14DaysConfig>(now.ToString());
-        return config;
+        return JsonReader.Get().ReadConfigs<JsonModels.Activity14DaysConfig>(now.ToString());
     }
 
     public bool PromotionUpgrade()
@@ -1261,7 +1258,7 @@ public class MoneyGames
     /// </summary>
     public void LingquOnlineHongbao()
     {
-        UnityEngine.Component window = (UnityEngine.Component)UIManager.Get().show(UIName.UIHongBaoOpen);
+        UnityEngine.Component window = UIManager.Get().show(UIName.UIHongBaoOpen);
         // The count goes down only in the open callback, so closing the window keeps the packet.
         window.GetComponent<UIHongBaoOpen>().SetCallBack(() =>
         {
@@ -1689,8 +1686,8 @@ public class MoneyGames
         int id = 0;
         long qtime = 0;
         string qName = "";
-        int base2 = 0;
-        int date;
+        int status = 0;
+        int intervalHours;
         string money;
         int lv = 0;
 
@@ -1705,8 +1702,8 @@ public class MoneyGames
         {
             //首日
             NewPlayerD2CashOut newPlayerD2CashOut = JsonReader.Get().ReadConfigs<NewPlayerD2CashOut>(today.ToString());
-            base2 = CheckTixianNextDayQuest();
-            date = int.Parse(newPlayerD2CashOut.RequireInterval);
+            status = CheckTixianNextDayQuest();
+            intervalHours = int.Parse(newPlayerD2CashOut.RequireInterval);
             money = newPlayerD2CashOut.Money;
             lv = int.Parse(newPlayerD2CashOut.RequireLv);
             id = today;
@@ -1717,11 +1714,11 @@ public class MoneyGames
         else if (playDay >= 20)
         {
             //20天
-            NewPlayerD20CashOut newPlayerD2CashOut = JsonReader.Get().ReadConfigs<NewPlayerD20CashOut>(day20.ToString());
-            base2 = CheckTixian2030();
-            date = int.Parse(newPlayerD2CashOut.RequireInterval);
-            money = newPlayerD2CashOut.Money;
-            lv = int.Parse(newPlayerD2CashOut.RequireLv);
+            NewPlayerD20CashOut newPlayerD20CashOut = JsonReader.Get().ReadConfigs<NewPlayerD20CashOut>(day20.ToString());
+            status = CheckTixian2030();
+            intervalHours = int.Parse(newPlayerD20CashOut.RequireInterval);
+            money = newPlayerD20CashOut.Money;
+            lv = int.Parse(newPlayerD20CashOut.RequireLv);
             id = day20;
             qtime = GameGlobal.Get().PRecordManager.GetGameData().tixian2030Time;
             qName = questName_Tixian2030;
@@ -1731,8 +1728,8 @@ public class MoneyGames
         {
             //基础
             CashOut baseCashOut = JsonReader.Get().ReadConfigs<CashOut>(all.ToString());
-            base2 = CheckTixianBaseQuest(baseCashOut);
-            date = int.Parse(baseCashOut.RequireInterval);
+            status = CheckTixianBaseQuest(baseCashOut);
+            intervalHours = int.Parse(baseCashOut.RequireInterval);
             money = baseCashOut.Money;
             lv = int.Parse(baseCashOut.RequireLv);
             id = all;
@@ -1742,13 +1739,13 @@ public class MoneyGames
 
         value = "¥" + money;
 
-        if (base2 == 2)
+        if (status == 2)
         {
             // Time left = interval in seconds minus the time since the last cash-out. For example,
             // 24 h with 20 h gone shows 4 h.
-            txt = (MyTimeUtil.FormatTimeWithHour((date * 3600) - (MoneyUtil.GetUnixTimeStamp() - qtime)) + "倒计时结束后可提现");
+            txt = (MyTimeUtil.FormatTimeWithHour((intervalHours * 3600) - (MoneyUtil.GetUnixTimeStamp() - qtime)) + "倒计时结束后可提现");
         }
-        else if (base2 == 3)
+        else if (status == 3)
         {
             // Levels still needed. For example, required 30 at level 27 shows 3.
             txt = ("再升<color=yellow>" + (lv - GameGlobal.Get().PRecordManager.GetPlayerData().level) + "</color>级可立即提现");
