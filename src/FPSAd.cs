@@ -53,9 +53,8 @@ public class FPSAd
         //发送广告行为到后台
         if (adAward != null)
         {
-            // 货币 is value 0, so currency awards report the currency name and other awards report
-            // the ad type name.
-            var ad = adAward.adType == 0 ? adAward.currencyType.ToString() : adAward.adType.ToString();
+            // Currency awards report the currency name and other awards report the ad type name.
+            var ad = adAward.adType == AdType.货币 ? adAward.currencyType.ToString() : adAward.adType.ToString();
             MoneyTD.Get().SendDataOnAd(ad);
         }
 

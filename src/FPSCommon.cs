@@ -87,7 +87,7 @@ public class FPSCommon
 
     public void Toast(string text)
     {
-        (UIManager.Get().find("UIToast") as UIToast).Toast(text);
+        (UIManager.Get().find(UIName.UITOAST) as UIToast).Toast(text);
     }
 
     public enum DataType

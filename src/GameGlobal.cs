@@ -49,7 +49,7 @@ public class GameGlobal : MonoBehaviour, buffet.IInputEventHandler
     {
         // Assigned first, so code run later in Awake can already reach the instance through Get().
         _inst = this;
-        CustomEventManager.Instance().RegisterEvent(CustomEventId.LoadPrefabSuccess, new CustomEventManager.EventHandler(onLoadPrefabSuccess));
+        CustomEventManager.Instance().RegisterEvent(CustomEventId.LoadPrefabSuccess, onLoadPrefabSuccess);
         MoneyTD.Get().Init();
         MoneyTD.Get().SendDataCustom("start_loading");
         MoneyTD.Get().SetAccount();
@@ -278,12 +278,12 @@ public class GameGlobal : MonoBehaviour, buffet.IInputEventHandler
     {
         // Searches only the root objects of the active scene; returns null when no root has that
         // name.
-        GameObject[] ggs = SceneManager.GetActiveScene().GetRootGameObjects();
-        for (int i = 0; i < ggs.Length; i++)
+        GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
+        for (int i = 0; i < rootObjects.Length; i++)
         {
-            if (ggs[i].name == nodeName)
+            if (rootObjects[i].name == nodeName)
             {
-                return ggs[i];
+                return rootObjects[i];
             }
         }
 
@@ -334,18 +334,18 @@ public class GameGlobal : MonoBehaviour, buffet.IInputEventHandler
     /// <summary>
     /// Saves the time of losing focus so offline earnings can be measured from that point.
     /// </summary>
-    private void OnApplicationFocus(Boolean isFocus2)
+    private void OnApplicationFocus(Boolean hasFocus)
     {
-        if (!isFocus2)
+        if (!hasFocus)
         {
             PRecordManager.GetPlayerData().lastEarning_time = System.DateTimeOffset.Now.ToUnixTimeSeconds();
             PRecordManager.SavePlayerData();
         }
     }
 
-    void OnApplicationPause(Boolean isPause2)
+    void OnApplicationPause(Boolean pauseStatus)
     {
-        if (isPause2)
+        if (pauseStatus)
         {
             PRecordManager.GetPlayerData().lastEarning_time = System.DateTimeOffset.Now.ToUnixTimeSeconds();
             PRecordManager.SavePlayerData();

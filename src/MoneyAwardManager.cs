@@ -38,24 +38,24 @@ public class MoneyAwardManager {
 
 	public float SendAward(bool adOver = false)
 	{
-		float _LostNumber = 0f;
+		float amount = 0f;
 		if (preAward == null)
 			return 0;
-		_LostNumber = preAward.videoType > 1 && adOver ? preAward.number * preAward.videoPower : preAward.number;
-		Debug.Log ("SendAward " + preAward.type.ToString () + " " + _LostNumber);
+		amount = preAward.videoType > 1 && adOver ? preAward.number * preAward.videoPower : preAward.number;
+		Debug.Log ("SendAward " + preAward.type.ToString () + " " + amount);
 		switch (preAward.type) {
 		case GameCurrency.CurrencyType.Gold:
-			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.Gold, _LostNumber);
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.Gold, amount);
 			break;
 		case GameCurrency.CurrencyType.HongBao:
-			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.HongBao, _LostNumber);
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.HongBao, amount);
 			break;
 		case GameCurrency.CurrencyType.GGB:
-			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.GGB, _LostNumber);
+			GameGlobal.Get ().PGameCurrency.AddCurrency (GameCurrency.CurrencyType.GGB, amount);
 			break;
 		}
 		preAward = null;
-		return _LostNumber;
+		return amount;
 	}
 
 	public void SendAward(GameCurrency.CurrencyType type, float value, bool adOver = false)

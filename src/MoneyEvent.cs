@@ -14,8 +14,8 @@ public class MoneyEvent
         return _init;
     }
 
-    private float _tempTime;
-    private float _tempTime2;
+    private float _secondTime;
+    private float _minuteTime;
 
     public delegate void ADCompletedCallBack(MoneyADUtil.SceneId sceneId);
     public event ADCompletedCallBack OnADCompleted;
@@ -51,22 +51,22 @@ public class MoneyEvent
     public void UpdateTime(float dt)
     {
         // Expects dt in seconds, as from Unity's frame delta time.
-        _tempTime += dt;
-        if (_tempTime >= 1)
+        _secondTime += dt;
+        if (_secondTime >= 1)
         {
             OnPerSecondCallBack?.Invoke();
             // Subtracting one second rather than zeroing keeps the leftover fraction, so ticks
             // stay in step with real time. At most one per-second event fires per call, so a frame
             // with dt of 2.5 fires once and leaves 1.5 banked.
-            _tempTime--;
+            _secondTime--;
         }
 
-        _tempTime2 += dt;
-        if (_tempTime2 >= 60)
+        _minuteTime += dt;
+        if (_minuteTime >= 60)
         {
             // Resetting to zero drops any overshoot past 60, so per-minute ticks drift later than
             // wall time by that remainder each minute.
-            _tempTime2 = 0;
+            _minuteTime = 0;
             OnPerMinuteCallBack?.Invoke();
         }
     }

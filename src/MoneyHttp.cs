@@ -345,16 +345,16 @@ public class MoneyHttp
 
         try
         {
-            string _data1 = response.DataAsText;
+            string _data = response.DataAsText;
 
             if (!GameGlobal.Get().debug)
             {
 
-                _data1 = MoneyCrypto.AesDecrypt(response.DataAsText, "");
-                Debug.Log("Request LoadData Finished! Text received: " + _data1);
+                _data = MoneyCrypto.AesDecrypt(response.DataAsText, "");
+                Debug.Log("Request LoadData Finished! Text received: " + _data);
             }
 
-            ResponseData responseData = JsonConvert.DeserializeObject<ResponseData>(_data1);
+            ResponseData responseData = JsonConvert.DeserializeObject<ResponseData>(_data);
             // 如果状态码不为0，则返回空
             if (responseData.code != 0)
             {

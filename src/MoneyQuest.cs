@@ -24,7 +24,7 @@ public class MoneyQuest
     public delegate void QuestCompleted(QuestType type);
     public event QuestCompleted OnQuestCompleted;
 
-    public delegate void QuestStatusChange(QuestStatus type);
+    public delegate void QuestStatusChange(QuestStatus status);
     public event QuestStatusChange OnQuestStatusChange;
 
     /// <summary>

@@ -149,8 +149,7 @@ public class UIStart : UIBase
             btn_debug.gameObject.SetActive(false);
         }
 
-        MoneyEvent.Get().OnCheckGuide +=
-        new MoneyEvent.CheckGuideCallBack(OnCheckGuide);
+        MoneyEvent.Get().OnCheckGuide += OnCheckGuide;
         OnCheckGuide();
 
         btn_tixian.onClick.AddListener(
@@ -210,16 +209,16 @@ public class UIStart : UIBase
 
         ShowTiXianShortCutsInfo();
 
-        MoneyEvent.Get().OnRefreshWxInfoCallBack += new MoneyEvent.RefreshWxInfoCallBack(RefreshWxInfo);
+        MoneyEvent.Get().OnRefreshWxInfoCallBack += RefreshWxInfo;
 
         //将用户数据包含玩家数据，红包数据，任务数据
         //进行AES加密
         String userData = new MoneyHttp.SendUserData().ToJsonStr();
-        String userData_1 = MoneyCrypto.AesEncrypt(userData);
-        Debug.Log("tester 测试加密123 = " + userData_1);
-        String userData_2 = MoneyCrypto.AesDecrypt(userData_1);
-        Debug.Log("tester 测试解密123 = " + userData_2);
-        MoneyHttp.SendUserData s = JsonConvert.DeserializeObject<MoneyHttp.SendUserData>(userData_2);
+        String encryptedUserData = MoneyCrypto.AesEncrypt(userData);
+        Debug.Log("tester 测试加密123 = " + encryptedUserData);
+        String decryptedUserData = MoneyCrypto.AesDecrypt(encryptedUserData);
+        Debug.Log("tester 测试解密123 = " + decryptedUserData);
+        MoneyHttp.SendUserData s = JsonConvert.DeserializeObject<MoneyHttp.SendUserData>(decryptedUserData);
         Debug.Log("tester userData " + s.data.playerData.money);
     }
 
@@ -228,22 +227,22 @@ public class UIStart : UIBase
         base.OnDestroy();
         CustomEventManager.Instance().UnRegisterEvent(CustomEventId.CurrencyUpdate, onCurrencyUpdate);
         CustomEventManager.Instance().UnRegisterEvent(CustomEventId.Quqi, onQuqi);
-        MoneyEvent.Get().OnCheckGuide -= new MoneyEvent.CheckGuideCallBack(OnCheckGuide);
-        MoneyEvent.Get().OnRefreshWxInfoCallBack -= new MoneyEvent.RefreshWxInfoCallBack(RefreshWxInfo);
+        MoneyEvent.Get().OnCheckGuide -= OnCheckGuide;
+        MoneyEvent.Get().OnRefreshWxInfoCallBack -= RefreshWxInfo;
         SendOrder2Android.Get().HideBanner();
     }
 
     float timer = 0.0f;
-    float timer1 = 0.0f;
+    float earning_timer = 0.0f;
     long clickBackTime = 0;
     float denglong_timer = 20.0f;
     float baoxiang_timer = 40.0f;
     protected override void Update()
     {
-        timer1 += Time.deltaTime;
-        if (timer1 > 2.0f)
+        earning_timer += Time.deltaTime;
+        if (earning_timer > 2.0f)
         {
-            timer1 = 0.0f;
+            earning_timer = 0.0f;
             updateEarning();
         }
         //计时器
@@ -413,16 +412,13 @@ public class UIStart : UIBase
             {
                 lbl_lingyuanbao.text = "免费领元宝";
             }
-            var stepValue2 = (MoneyData)s.gold;
-            lbl_next_lv_yuanbao.text = stepValue2.getShowLabel();
+            lbl_next_lv_yuanbao.text = ((MoneyData)s.gold).getShowLabel();
             lbl_info_lingyuanbao.text = "距离下次购买:" + Math.Floor(s.part * 100) + "%  Lv." + (GameGlobal.Get().PRecordManager.GetPlayerData().level + 1).ToString();
         }
-        var stepValue = (MoneyData)s.gold.ToString();
         sld_next_lv.value = s.part;
         obj_ad_lingyuanbao.SetActive(s.showAD);
 
-        var stepValue3 = (MoneyData)currentLevelConfig.gold_limit;
-        lbl_shengchan_yuanbao_limit.text = stepValue3.getShowLabel();
+        lbl_shengchan_yuanbao_limit.text = ((MoneyData)currentLevelConfig.gold_limit).getShowLabel();
         updateEarning();
         btn_quqi.gameObject.SetActive(MoneyGames.Get().CheckWife() > 0);
 
@@ -459,8 +455,7 @@ public class UIStart : UIBase
             if (box_index < 3)
             {
                 box_index++;
-                string a = "image/common/box_" + box_index.ToString();
-                sp_box.sprite = Resources.Load<Sprite>(a);
+                sp_box.sprite = Resources.Load<Sprite>("image/common/box_" + box_index.ToString());
             }
         }
     }
@@ -563,8 +558,7 @@ public class UIStart : UIBase
     void updateMianFeiLingQian()
     {
 
-        var currentLevelConfig = MoneyGames.Get().GetLevelConfig();
-        sld_mianfeilingqian.value = (float)(GameGlobal.Get().PRecordManager.GetGameData().freeGoldStepNow) / float.Parse(MoneyGames.Get().FreeGoldClickMax().ToString());
+        sld_mianfeilingqian.value = (float)(GameGlobal.Get().PRecordManager.GetGameData().freeGoldStepNow) / MoneyGames.Get().FreeGoldClickMax();
     }
     //刷新 免费元宝 CD
     void UpdateMianFeiYuanBaoCoolDown()
@@ -614,7 +608,7 @@ public class UIStart : UIBase
     {
         if (success)
         {
-            UIMoneyRain uIMoneyRain = UIManager.Get().show<UIMoneyRain>(UIName.UIMoneyRain);
+            UIManager.Get().show<UIMoneyRain>(UIName.UIMoneyRain);
         }
     }
 
