@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,7 +32,7 @@ public class MoneyEffect : MonoBehaviour
         // Example: start (0,0), target (4,-2) gives (2,1).
         path[0] = new Vector3((transform.position.x + targetPos.x) / 2, transform.position.y + 1f);
         path[1] = targetPos;
-        TweenerCore<Vector3, Path, PathOptions> tweenerCore = transform.DOPath(path, 0.50f, PathType.CatmullRom).SetEase(Ease.InCubic).OnComplete(delegate ()
+        transform.DOPath(path, 0.50f, PathType.CatmullRom).SetEase(Ease.InCubic).OnComplete(delegate ()
         {
             // Hiding stops the coroutine, and a new call reactivates it.
             gameObject.SetActive(false);

@@ -13,8 +13,6 @@ public class UICollectEffeect : UIBase
 
     protected override void Start()
     {
-        Rect parent_rect = transform.parent.gameObject.GetComponent<RectTransform>().rect;
-
         // The target position is read once at start and not updated if the layout moves.
         pos_yuanbao = obj_pos_yuanbao.position;
 

@@ -78,8 +78,7 @@ public class UIDianBaoXiang : UIBase {
         sld_jindu.value = now_value;
         anniu.gameObject.SetActive(true);
         anniu.animation.Play("newAnimation", -1);
-        // Compares against the literal, not the limit field, so editing limit has no effect.
-        if (now_value > 0.7) {
+        if (now_value > limit) {
             MoneyGames.Get().GetCheckAward();
             UIManager.Get().hide(UIName.UIDianBaoXiang);
         }

@@ -43,7 +43,7 @@ public class UIForceTip : UIBase {
         // The toolbar setting is applied again after Load; the second call is the one in effect
         // when the view is shown.
         _webView.SetShowToolbar(true, false, true, true);
-        _webView.ReferenceRectTransform = (RectTransform)this.transform.GetComponent<RectTransform>();
+        _webView.ReferenceRectTransform = this.transform.GetComponent<RectTransform>();
         _webView.Load(url);
         _webView.SetShowToolbar(true, true, false, false);
         _webView.Show();

@@ -56,19 +56,18 @@ public class UIGuanzhi : UIBase {
             trans.GetComponent<Text>().text = config.name;
         }
 
-        int cur_level = GameGlobal.Get().PRecordManager.GetGameData().promotionLevel;
         updateInfo();
     }
 
     private void updateInfo() {
         int cur_level = GameGlobal.Get().PRecordManager.GetGameData().promotionLevel;
-        var config1 = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(cur_level.ToString());
+        var cur_config = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(cur_level.ToString());
         // Reads the next level's config too, so the current level must not be the last configured
         // one.
-        var config2 = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>((cur_level + 1).ToString());
-        lbl_cur.text = config1.name;
-        lbl_next.text = config2.name;
-        lbl_cost.text = GameGlobal.Get().PRecordManager.GetGameData().promotionPoint.ToString() + "/" + config1.target.ToString();
+        var next_config = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>((cur_level + 1).ToString());
+        lbl_cur.text = cur_config.name;
+        lbl_next.text = next_config.name;
+        lbl_cost.text = GameGlobal.Get().PRecordManager.GetGameData().promotionPoint.ToString() + "/" + cur_config.target.ToString();
 
         // Moves the highlight 30 units down per level, e.g. level 3 sits at y = -129.
         cur_bg.transform.localPosition = new Vector3(0, -69 - ((cur_level - 1) * 30), 0);
@@ -79,9 +78,9 @@ public class UIGuanzhi : UIBase {
         int cur_level = GameGlobal.Get().PRecordManager.GetGameData().promotionLevel;
         // Level 13 spends promotion points and opens the wheel instead of watching an ad.
         if (cur_level == 13) {
-            var config1 = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(cur_level.ToString());
-            if (GameGlobal.Get().PRecordManager.GetGameData().promotionPoint >= int.Parse(config1.target)) {
-                GameGlobal.Get().PRecordManager.GetGameData().promotionPoint -= int.Parse(config1.target);
+            var cur_config = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(cur_level.ToString());
+            if (GameGlobal.Get().PRecordManager.GetGameData().promotionPoint >= int.Parse(cur_config.target)) {
+                GameGlobal.Get().PRecordManager.GetGameData().promotionPoint -= int.Parse(cur_config.target);
                 GameGlobal.Get().PRecordManager.SaveGameData();
 
                 UIManager.Get().show(UIName.UIShengGuanZhuanPan);

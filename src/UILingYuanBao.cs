@@ -35,7 +35,7 @@ public class UILingYuanBao : UIBase {
     }
 
     private void updateShow() {
-        MoneyData data = (MoneyData)MoneyGames.Get().GetLevelConfig().gold_video;
+        MoneyData data = MoneyGames.Get().GetLevelConfig().gold_video;
         lbl_yuanbao.text = data.getShowLabel();
     }
 

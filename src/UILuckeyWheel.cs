@@ -253,7 +253,7 @@ public class UILuckeyWheel : UIBase
         tempSelectCount = 0;
 
         //先取出权重数值，再根据数值范围随机奖励
-        int totalWeight = Random.Range(0, this.totalWeight);
+        int randomWeight = Random.Range(0, this.totalWeight);
 
         int tempWeight = 0;
         // Zero-weight slots never raise the running sum, so they can never be picked.
@@ -261,7 +261,7 @@ public class UILuckeyWheel : UIBase
         {
             tempWeight += awardList[i].weight;
             //tempWeight是累加的，第一个大于随机数值的区间就是抽中的奖励
-            if (tempWeight > totalWeight && totalWeight <= (tempWeight + awardList[i].weight))
+            if (tempWeight > randomWeight && randomWeight <= (tempWeight + awardList[i].weight))
             {
                 _award = awardList[i];
                 awardIndex = i + 1; //为icon名字后缀赋值

@@ -31,14 +31,14 @@ public class UIMarryWife : UIBase
     {
         // A result of zero or less means no wedding is pending, so the screen closes without
         // reading any config.
-        int wife = MoneyGames.Get().CheckWife();
-        if (wife <= 0)
+        int weddingId = MoneyGames.Get().CheckWife();
+        if (weddingId <= 0)
         {
             Close();
             return;
         }
 
-        config = JsonReader.Get().ReadConfigs<WeddingConfig>(wife.ToString());
+        config = JsonReader.Get().ReadConfigs<WeddingConfig>(weddingId.ToString());
         wife_configs = new WifeConfig[]{
             JsonReader.Get().ReadConfigs<WifeConfig>(config.wife_1),
             JsonReader.Get().ReadConfigs<WifeConfig>(config.wife_2),

@@ -118,7 +118,7 @@ public class UIMoney14Days : UIBase
             long targetTime = 1 * 60 * 60 * 24 - (MoneyUtil.GetUnixTimeStamp() - times);
             txt_time.text = MyTimeUtil.FormatTimeWithHour(targetTime);
         }
-        slider_award.value = (float)GameGlobal.Get().PRecordManager.GetGameData().active14DaysValue;
+        slider_award.value = GameGlobal.Get().PRecordManager.GetGameData().active14DaysValue;
         txt_slider.text = slider_award.value + "/" + slider_award.maxValue;
     }
 

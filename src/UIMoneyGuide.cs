@@ -34,16 +34,14 @@ public class UIMoneyGuide : UIBase
 
     void handMoveUp()
     {
-        Vector3 handPos = Vector3.zero;
-        handPos = new Vector3(maskPos.x, maskPos.y - 80, maskPos.z);
+        Vector3 handPos = new Vector3(maskPos.x, maskPos.y - 80, maskPos.z);
         // Up and down chain each other forever, moving between 80 and 100 units below the mask.
         tweenFunc.LocalMoveTo(handPos, 0.5f, Ease.Linear).OnComplete(HandMoveDown);
     }
 
     void HandMoveDown()
     {
-        Vector3 handPos = Vector3.zero;
-        handPos = new Vector3(maskPos.x, maskPos.y - 100, maskPos.z);
+        Vector3 handPos = new Vector3(maskPos.x, maskPos.y - 100, maskPos.z);
         tweenFunc.LocalMoveTo(handPos, 0.5f, Ease.Linear).OnComplete(handMoveUp);
     }
 }

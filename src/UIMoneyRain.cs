@@ -15,9 +15,9 @@ public class UIMoneyRain : UIBase
 
     private int hongbaoGet = 0;
     private int status = 0;//0 等待开始 1 开始前三秒 2 游戏中 3 游戏结束
-    private float tempTime = 0;
-    private float tempTime2 = 0;
-    private float tempTime3 = 0;
+    private float countdownTime = 0;
+    private float spawnTime = 0;
+    private float playTime = 0;
     private float TimeLimit = 10f;//10 秒
 
     protected override void Start()
@@ -34,19 +34,19 @@ public class UIMoneyRain : UIBase
         }
         else if (status == 1)
         {
-            tempTime += Time.deltaTime;
+            countdownTime += Time.deltaTime;
             // Shows 3, 2, 1; the sound plays once per changed digit.
-            string t = (3 - Mathf.FloorToInt(tempTime)).ToString();
+            string t = (3 - Mathf.FloorToInt(countdownTime)).ToString();
             if (txt_timeCount1.text != t)
             {
                 FPSCommon.Get().PlayEffect(ComAudioSource.AudioList.小游戏倒计时音效);
                 txt_timeCount1.text = t;
             }
 
-            if (tempTime >= 3)
+            if (countdownTime >= 3)
             {
-                // Reset so tempTime starts from zero when the next round begins.
-                tempTime = 0;
+                // Reset so countdownTime starts from zero when the next round begins.
+                countdownTime = 0;
                 txt_timeCount1.gameObject.SetActive(false);
                 status = 2;
                 FPSCommon.Get().PlayEffect(ComAudioSource.AudioList.小游戏开始音效);
@@ -55,17 +55,17 @@ public class UIMoneyRain : UIBase
         }
         else if (status == 2)
         {
-            tempTime2 += Time.deltaTime;
-            tempTime3 += Time.deltaTime;
-            if (tempTime3 >= TimeLimit)
+            spawnTime += Time.deltaTime;
+            playTime += Time.deltaTime;
+            if (playTime >= TimeLimit)
             {
                 status = 3;
                 GameOver();
             }
-            else if (tempTime2 >= 0.1)
+            else if (spawnTime >= 0.1)
             {
                 CreateHongBao();
-                tempTime2 = 0;
+                spawnTime = 0;
             }
         }
 
@@ -99,9 +99,9 @@ public class UIMoneyRain : UIBase
         obj_shadow.gameObject.SetActive(true);
         hongbaoGet = 0;
         status = 0;
-        tempTime = 0;
-        tempTime2 = 0;
-        tempTime3 = 0;
+        countdownTime = 0;
+        spawnTime = 0;
+        playTime = 0;
         CleanList();
     }
 
@@ -122,11 +122,11 @@ public class UIMoneyRain : UIBase
 
     private void CleanList()
     {
-        int child = obj_list.transform.childCount;
-        if (child > 0)
+        int childCount = obj_list.transform.childCount;
+        if (childCount > 0)
         {
             // Goes backwards so removals do not shift the indexes still to visit.
-            for (int i = child - 1; i >= 0; i--)
+            for (int i = childCount - 1; i >= 0; i--)
             {
                 Destroy(obj_list.transform.GetChild(i).gameObject);
             }

@@ -122,7 +122,7 @@ public class UIShengGuanZhuanPan : UIBase
             {
                 // Shows the same product rounded down, so the label matches the gold amount before
                 // its fraction.
-                contect.transform.Find($"item{i}/num").GetComponent<Text>().text = System.Math.Floor((double)(float.Parse(config.value) * float.Parse(level_config.gold_video))).ToString();
+                contect.transform.Find($"item{i}/num").GetComponent<Text>().text = System.Math.Floor(float.Parse(config.value) * float.Parse(level_config.gold_video)).ToString();
             }
             else if ("红包" == config.icon)
             {

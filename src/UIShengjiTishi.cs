@@ -56,8 +56,8 @@ public class UIShengjiTishi : UIBase
         }
         lbl_fangzi.text = config.house;
         var lv = GameGlobal.Get().PRecordManager.GetGameData().promotionLevel;
-        var c1 = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(lv.ToString());
-        lbl_guanzhi.text = c1.name;
+        var promotionConfig = JsonReader.Get().ReadConfigs<JsonModels.PromotionConfig>(lv.ToString());
+        lbl_guanzhi.text = promotionConfig.name;
 
         var path = $"image/building/fangzi-{MoneyUtil.GetLvConfigIndex()}";
         _fangzi.sprite = Resources.Load<Sprite>(path);

@@ -31,10 +31,10 @@ public class UIWifes : UIBase {
         // Owned companions come before unowned ones. Within each group the comparer returns 0, and
         // List.Sort is not stable, so order inside a group can differ from config order.
         infos.Sort((object a, object b) => {
-            JsonModels.WifeConfig a1 = a as JsonModels.WifeConfig;
-            JsonModels.WifeConfig b1 = b as JsonModels.WifeConfig;
-            bool haveA = MoneyGames.Get().HaveWife(a1.id);
-            bool haveB = MoneyGames.Get().HaveWife(b1.id);
+            JsonModels.WifeConfig wifeA = a as JsonModels.WifeConfig;
+            JsonModels.WifeConfig wifeB = b as JsonModels.WifeConfig;
+            bool haveA = MoneyGames.Get().HaveWife(wifeA.id);
+            bool haveB = MoneyGames.Get().HaveWife(wifeB.id);
             if(haveA && !haveB)
                 return -1;
             else if(haveB && !haveA)

@@ -46,7 +46,7 @@ public class XiaoRen : MonoBehaviour {
 
     public void ChangeBiaoqing () {
         // Random.Range with int bounds excludes the max, so this yields 1 to 4.
-        int bq_index = UnityEngine.Random.Range(0, 4) + 1;
+        int bq_index = UnityEngine.Random.Range(0, _biaoqing_id_num) + 1;
         if(bq_index == _cur_biaoqing_id) {
             // A repeat is shifted to a different face: 1→3, 2→4, 3→1, 4→2.
             bq_index = (bq_index + 1) % _biaoqing_id_num + 1;
@@ -54,9 +54,9 @@ public class XiaoRen : MonoBehaviour {
         // The shown face is what the next repeat check compares against.
         _cur_biaoqing_id = bq_index;
 
-        string path2 = "image/biaoqing/biaoqing0-" + bq_index.ToString();
-        Debug.Log(path2);
-        img_biaoqing.sprite = Resources.Load<Sprite>(path2);
+        string path = "image/biaoqing/biaoqing0-" + bq_index.ToString();
+        Debug.Log(path);
+        img_biaoqing.sprite = Resources.Load<Sprite>(path);
         img_biaoqing.SetNativeSize();
     }
 }
