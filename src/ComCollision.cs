@@ -20,8 +20,8 @@ public class ComCollision : EntityComponent
     {
         RaycastHit t_HitInfo;
         // A layer mask of -1 tests against every layer.
-        int layer = -1;
-        if (Physics.Raycast(transform.position, transform.forward, out t_HitInfo, PSpeed * dt, layer))
+        int layerMask = -1;
+        if (Physics.Raycast(transform.position, transform.forward, out t_HitInfo, PSpeed * dt, layerMask))
         {
             _entity.SetActive(false);
             return true;

@@ -32,8 +32,8 @@ public class ComMovement : EntityComponent
         // Yaw is applied first, then pitch about an axis perpendicular to the turned direction, so
         // euler.x always tilts up or down relative to the new heading.
         m_CurDir = Quaternion.AngleAxis(euler.y, Vector3.up) * m_CurDir;
-        Vector3 t_YawAxis = Vector3.Cross(m_CurDir, Vector3.up);
-        m_CurDir = Quaternion.AngleAxis(euler.x, t_YawAxis) * m_CurDir;
+        Vector3 t_PitchAxis = Vector3.Cross(m_CurDir, Vector3.up);
+        m_CurDir = Quaternion.AngleAxis(euler.x, t_PitchAxis) * m_CurDir;
         m_OrigDir = m_CurDir;
         m_OrigPos = pos;
         transform.position = pos;

@@ -78,10 +78,10 @@ public class ComTween : EntityComponent
 		return tween;
 	}
 
-	public Sequence JumpTo(Vector3 rotate, float time)
+	public Sequence JumpTo(Vector3 position, float time)
 	{
 		// Jump height is 1 and there is one jump. The tween is not added to seq.
-		var tween = transform.DOJump(rotate, 1.0f, 1, time);
+		var tween = transform.DOJump(position, 1.0f, 1, time);
 		return tween;
 	}
 
@@ -101,9 +101,9 @@ public class ComTween : EntityComponent
 		return tween;
 	}
 
-	public Tweener LocalMoveZTo(float positionY, float time, Ease ease = Ease.Linear)
+	public Tweener LocalMoveZTo(float positionZ, float time, Ease ease = Ease.Linear)
 	{
-		var tween = transform.DOLocalMoveZ(positionY, time);
+		var tween = transform.DOLocalMoveZ(positionZ, time);
 		tween.SetEase(ease);
 		Seq().Append(tween);
 		return tween;

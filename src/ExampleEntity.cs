@@ -17,11 +17,11 @@ public class ExampleEntity : Entity
 		Game,
 	}
 
-	int test;
+	int _number;
 
-	TestType test2;
+	TestType _type;
 
-	private float test3 = 10f;
+	private float _speed = 10f;
 
 	public ExampleEntity(ulong id, World world, GameObject res) : base(id, world, res)
     {
@@ -33,8 +33,8 @@ public class ExampleEntity : Entity
 	}
 	public void Setup(int number, TestType type,Vector3 localposition)
 	{
-		test = number;
-		test2 = type;
+		_number = number;
+		_type = type;
 
 		PRes.transform.localPosition = localposition;
 	}
@@ -43,9 +43,9 @@ public class ExampleEntity : Entity
     {
 		base.OnUpdate(dt);
 		// Idle entities scroll toward -z only while no game is playing.
-		if (test2 == TestType.Idel && !GameGlobal.isPlaying)
+		if (_type == TestType.Idel && !GameGlobal.isPlaying)
 		{
-			PRes.transform.Translate(new Vector3(0, 0, -1) * Time.deltaTime * test3);
+			PRes.transform.Translate(new Vector3(0, 0, -1) * Time.deltaTime * _speed);
 			if (PRes.transform.localPosition.z < -50)
 			{
 				// Wraps the position by 100. For example, z = -50.5 becomes 49.5, so the gap is

@@ -15,8 +15,7 @@ public class ExampleManager : EntityManager
 
     protected override Entity OnCreateEntity(ulong id, World world, string resPath)
     {
-        var cfg = CacheCenter.Instance().GetRes(resPath);
-        return new ExampleEntity(id, world, cfg);
+        return new ExampleEntity(id, world, CacheCenter.Instance().GetRes(resPath));
     }
 
     protected override void OnDestroyEntity(Entity e)

@@ -39,15 +39,15 @@ public class MoneyRainItemEntity : Entity
 
 	    // Picks an x that keeps the item inside the parent. For example, a 1080 parent and 100
 	    // item give a value from 0 to 980.
-	    int width = Mathf.FloorToInt(Random.Range(0, parent.GetComponent<RectTransform>().rect.width - PRes.transform.GetComponent<RectTransform>().rect.width));
+	    int x = Mathf.FloorToInt(Random.Range(0, parent.GetComponent<RectTransform>().rect.width - PRes.transform.GetComponent<RectTransform>().rect.width));
 	    int height = Mathf.FloorToInt(parent.GetComponent<RectTransform>().rect.height + PRes.transform.GetComponent<RectTransform>().rect.height);
 
 	    // Starts 20 above the top by one item height. With a 120 item that is y = 140. With a 1920
 	    // parent it ends at -(1920+120)-20 = -2060 after 3 seconds.
-	    _startPos = new Vector3(width,PRes.transform.GetComponent<RectTransform>().rect.height+20,0);
+	    _startPos = new Vector3(x,PRes.transform.GetComponent<RectTransform>().rect.height+20,0);
 	    PRes.transform.localPosition = _startPos;
 
-	    _endPos = new Vector3(width,-height-20, 0);
+	    _endPos = new Vector3(x,-height-20, 0);
 	    tween = PRes.GetComponent<ComTween>().LocalMoveTo(_endPos, 3, Ease.Linear);
 	    tween.OnComplete(OnMoveOver);
 	}

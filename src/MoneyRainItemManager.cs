@@ -16,8 +16,7 @@ public class MoneyRainItemManager : EntityManager
 
     protected override Entity OnCreateEntity(ulong id, World world, string resPath)
     {
-        var ggs = CacheCenter.Instance().GetRes(resPath);
-        return new MoneyRainItemEntity(id, world, ggs);
+        return new MoneyRainItemEntity(id, world, CacheCenter.Instance().GetRes(resPath));
     }
 
     protected override void OnDestroyEntity(Entity e)

@@ -24,8 +24,7 @@ public class SpriteManager : EntityManager
 
     protected override Entity OnCreateEntity(ulong id, World world, string resPath)
     {
-        var ggs = CacheCenter.Instance().GetRes(resPath);
-        return new SpriteEntity(id, world, ggs);
+        return new SpriteEntity(id, world, CacheCenter.Instance().GetRes(resPath));
     }
 
     protected override void OnDestroyEntity(Entity e)

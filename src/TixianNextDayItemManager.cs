@@ -15,8 +15,7 @@ public class TixianNextDayItemManager : EntityManager
 
     protected override Entity OnCreateEntity(ulong id, World world, string resPath)
     {
-        var ggs = CacheCenter.Instance().GetRes(resPath);
-        return new TixianNextDayItemEntity(id, world, ggs);
+        return new TixianNextDayItemEntity(id, world, CacheCenter.Instance().GetRes(resPath));
     }    
 
     protected override void OnDestroyEntity(Entity e)

@@ -98,7 +98,7 @@ namespace buffet
                 return null;
             var com = _res.AddComponent<TCom>();
             var typ = com.GetType();
-            _components[typ] = com as EntityComponent;
+            _components[typ] = com;
             com.Init(this);
             return com;
         }

@@ -135,8 +135,6 @@ namespace buffet
 
         public void SendEvent(GameEvent evt)
         {
-            evt.GetType();
-
             // Events with a target of 0, or with an id no manager knows, are dropped silently.
             if (evt.to == 0)
             {
