@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static JsonModels;
 
-/// <summary>J15-J21: check-in, daily tasks, 14-day activity, wheels, promotion and brides.</summary>
+/// <summary>Check-in, daily tasks, 14-day activity, wheels, promotion and brides.</summary>
 public class ActivityTests
 {
     const long Day = 24 * 60 * 60;
@@ -45,7 +45,7 @@ public class ActivityTests
     static string Toast(TestGame game) => Label("UIToast/text");
     static string Saved(TestGame game) => File.ReadAllText(Path.Combine(game.Data, "game_data.json"));
 
-    // ---- J15 check-in ----
+    // ---- check-in ----
 
     [Fact]
     public void CheckInPaysTheDayOnceADayAndTheNextDayOffersTheNext()
@@ -138,7 +138,7 @@ public class ActivityTests
         Assert.Equal(0, GameData.dailyOnlineTimeHongbaoGet);
     }
 
-    // ---- J16 daily tasks ----
+    // ---- daily tasks ----
 
     [Fact]
     public void DailyTaskProgressFromPlayClaimsTheShownGoldAndActivityPoints()
@@ -207,7 +207,7 @@ public class ActivityTests
         }
     }
 
-    // ---- J17 14-day activity ----
+    // ---- 14-day activity ----
 
     static string Day14Quest(int task) => "active14Days-" + GameData.active14DaysNow + "-" + task;
 
@@ -296,7 +296,7 @@ public class ActivityTests
         Assert.Equal(MoneyQuest.QuestStatus.激活中, Quest("active14Days-2-1").status);
     }
 
-    // ---- J18 wheel ----
+    // ---- wheel ----
 
     [Fact]
     public void WheelSpinStopsOnAPrizeAndPaysThatPrize()
@@ -358,7 +358,7 @@ public class ActivityTests
         Assert.InRange((next - DateTime.Now).TotalHours, 0, 12);
     }
 
-    // ---- J19 lucky wheel (debug build) ----
+    // ---- lucky wheel (debug build) ----
 
     static readonly (GameCurrency.CurrencyType type, int number)[] LuckyPrizes =
     {
@@ -407,7 +407,7 @@ public class ActivityTests
         Assert.Equal(8, GameData.luckeyWheelCount);
     }
 
-    // ---- J20 promotion ----
+    // ---- promotion ----
 
     [Fact]
     public void PromotionByAdSpendsThePointsLevelUpsEarn()
@@ -480,7 +480,7 @@ public class ActivityTests
         Assert.Equal(online, GameData.onlineHongbaoCount);
     }
 
-    // ---- J21 brides ----
+    // ---- brides ----
 
     // Gold for the parts, then the level-up button until the level is reached.
     static void LevelUpTo(TestGame game, int level)

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Cash-out (J22-J28): WeChat binding, the cash-out panels and the shortcut, as the player uses them.</summary>
+/// <summary>Cash-out: WeChat binding, the cash-out panels and the shortcut, as the player uses them.</summary>
 public class CashOutTests
 {
     static JsonModels.JsonPlayerData Player => GameGlobal.Get().PRecordManager.GetPlayerData();

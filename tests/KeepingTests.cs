@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Saves (J29), ads and callbacks through the Android side (J30) and the debug build (J31).</summary>
+/// <summary>Saves, ads and callbacks through the Android side and the debug build.</summary>
 public class KeepingTests
 {
     static JsonModels.JsonPlayerData Player => GameGlobal.Get().PRecordManager.GetPlayerData();

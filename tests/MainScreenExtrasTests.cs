@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8-J14: red packets, rain, chest, lantern, back key and settings on the main screen.</summary>
+/// <summary>Red packets, rain, chest, lantern, back key and settings on the main screen.</summary>
 public class MainScreenExtrasTests
 {
     // The first run at the main screen, at the given level; UIStart wires its buttons on the next frame.
@@ -21,7 +21,7 @@ public class MainScreenExtrasTests
 
     static bool Active(string path) => GameObject.Find("UIStart").transform.Find(path).gameObject.activeSelf;
 
-    // ---- J8 level red packet ----
+    // ---- level red packet ----
 
     [Fact]
     public void LevelRedPacketOpensAtItsLevelAndPaysARedPacket()
@@ -79,7 +79,7 @@ public class MainScreenExtrasTests
         Assert.Equal(2, Data.levelHongbao);
     }
 
-    // ---- J9 online red packet ----
+    // ---- online red packet ----
 
     [Fact]
     public void OnlineRedPacketOpensAndPaysARedPacket()
@@ -124,7 +124,7 @@ public class MainScreenExtrasTests
         Assert.True(game.Shown("UIStart/btn_onlinehongbao/tip"));
     }
 
-    // ---- J10 red-packet rain ----
+    // ---- red-packet rain ----
 
     [Fact]
     public void RedPacketRainAfterTheAdPaysRedRainForEachPacketTapped()
@@ -206,7 +206,7 @@ public class MainScreenExtrasTests
         Assert.Equal("今日免费3次", start.lbl_hongbaoyu.text);
     }
 
-    // ---- J11 chest, J12 lantern ----
+    // ---- chest, lantern ----
 
     [Fact]
     public void ChestCrossesTheScreenAndTheTapBarPastSevenTenthsPaysGold()
@@ -317,7 +317,7 @@ public class MainScreenExtrasTests
         Assert.Equal(0, Data.ufoCount);
     }
 
-    // ---- J13 back key, J14 settings ----
+    // ---- back key, settings ----
 
     [Fact]
     public void BackKeyHidesPopUpsThenQuitsOnASecondPressWithinTwoSeconds()

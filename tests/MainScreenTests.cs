@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J2-J7: idle earnings, level up, free gold, shake, the award window and the guide, played on UIStart.</summary>
+/// <summary>Idle earnings, level up, free gold, shake, the award window and the guide, played on UIStart.</summary>
 public class MainScreenTests
 {
     static JsonModels.JsonPlayerData P => GameGlobal.Get().PRecordManager.GetPlayerData();
