@@ -1,13 +1,11 @@
-// Stand-in for DOTween (DG.Tweening, DG.Tweening.Core, DG.Tweening.Plugins.*): tweens start on
+// Stand-in for DOTween (DG.Tweening, DG.Tweening.Plugins.Core.PathCore): tweens start on
 // creation, advance on UnityEngine.Frame.Tick, apply their eased value each frame and run
 // onComplete at their end. Only the members the game calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening.Core;
 using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening
 {
@@ -296,10 +294,10 @@ namespace DG.Tweening
 
         // The path runs from the current position through the given points (CatmullRom, the one
         // type called).
-        public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform t, Vector3[] path, float duration, PathType pathType)
+        public static Tweener DOPath(this Transform t, Vector3[] path, float duration, PathType pathType)
         {
             Path p = null;
-            return Make(new TweenerCore<Vector3, Path, PathOptions>(), t, duration, () =>
+            return Make(new Tweener(), t, duration, () =>
             {
                 var points = new Vector3[path.Length + 1];
                 points[0] = t.position;
@@ -339,16 +337,6 @@ namespace DG.Tweening
             }
         }
     }
-}
-
-namespace DG.Tweening.Core
-{
-    public class TweenerCore<T1, T2, TPlugOptions> : Tweener { }
-}
-
-namespace DG.Tweening.Plugins.Options
-{
-    public struct PathOptions { }
 }
 
 namespace DG.Tweening.Plugins.Core.PathCore
